@@ -58,7 +58,7 @@ namespace BrireRen.Database
 
             // Parse splits the script file into separate statements, which the batch runs in
             // order.
-            FbScript script = new FbScript(scriptPath);
+            FbScript script = FbScript.LoadFromFile(scriptPath);
             script.Parse();
 
             //create and attach to the new database so we can execute our script
@@ -66,9 +66,9 @@ namespace BrireRen.Database
             {
                 FbBatchExecution fbe = new FbBatchExecution(conn);
 
-                foreach (string sql in script.Results)
+                foreach (FbStatement sql in script.Results)
                 {
-                    fbe.SqlStatements.Add(sql);
+                    fbe.Statements.Add(sql);
                 }
 
                 fbe.Execute();
@@ -200,7 +200,9 @@ namespace BrireRen.Database
 
                 foreach (string sql in commandList)
                 {
-                    fbe.SqlStatements.Add(sql);
+                    FbScript script = new FbScript(sql);
+                    script.Parse();
+                    fbe.AppendSqlStatements(script);
                 }
 
                 fbe.Execute();
@@ -217,11 +219,7 @@ namespace BrireRen.Database
         /// </summary>
         public void ExecuteBatch(string sql)
         {
-            StringReader reader = new StringReader(sql);
-            FbScript script = new FbScript(reader);
-            script.Parse();
-
-            ExecuteBatch(script.Results);
+            ExecuteBatch(new StringCollection { sql });
         }
 
         /// <summary>
@@ -236,6 +234,7 @@ namespace BrireRen.Database
             try
             {
                 FbCommand command = new FbCommand(sql.ToString(), connection);
+                command.Parameters.AddRange(sql.Parameters);
                 Open();
                 if (sql.GetType() == typeof(UpdateSQL))
                 {
@@ -317,7 +316,7 @@ namespace BrireRen.Database
 
         public T[] RowList<T>(string field, params object[] inValues)
         {
-            WhereSQL where = new WhereSQL(DBAccess.Database.GetField<T>(field), OperatorSQL.In, "");
+            WhereSQL where = new WhereSQL(DBAccess.Database.GetField<T>(field), OperatorSQL.In, inValues);
             return ReadRows<T>(where);
         }
 
@@ -489,7 +488,7 @@ namespace BrireRen.Database
         /// <summary>
         /// Fields first, then properties. IncludeFields and ReadInto both iterate this one list.
         /// </summary>
-        private IEnumerable<MemberInfo> LoadFieldsAndProperties(Type type)
+        internal IEnumerable<MemberInfo> LoadFieldsAndProperties(Type type)
         {
             FieldInfo[] fields = type.GetFields();
             PropertyInfo[] properties = type.GetProperties();
@@ -571,12 +570,14 @@ namespace BrireRen.Database
         /// Runs the Firebird backup service and reports output lines through outputHandler.
         /// IgnoreLimbo stops limbo transactions from halting the backup.
         /// </summary>
-        public void Backup(string filename, ServiceOutputEventHandler outputHandler)
+        public void Backup(string filename, EventHandler<ServiceOutputEventArgs> outputHandler)
         {
             FbConnectionStringBuilder cs = new FbConnectionStringBuilder();
             cs.UserID = username;
             cs.Password = password;
             cs.Database = databasePath;
+            cs.DataSource = host;
+            cs.Port = port;
             FbBackup backupSvc = new FbBackup();
 
             backupSvc.ConnectionString = cs.ToString();
@@ -584,7 +585,7 @@ namespace BrireRen.Database
             backupSvc.Verbose = true;
             backupSvc.Options = FbBackupFlags.IgnoreLimbo;
             
-            backupSvc.ServiceOutput+= new ServiceOutputEventHandler(outputHandler);
+            backupSvc.ServiceOutput+= outputHandler;
 
             backupSvc.Execute();
         }
@@ -593,7 +594,7 @@ namespace BrireRen.Database
         /// Replace with Create lets the restore overwrite an existing restoreFile or create a new
         /// one. The restored database gets a 4096-byte page size.
         /// </summary>
-        public void Restore(String backupFile, String restoreFile, ServiceOutputEventHandler outputHandler)
+        public void Restore(String backupFile, String restoreFile, EventHandler<ServiceOutputEventArgs> outputHandler)
         {
             try
             {
@@ -602,6 +603,8 @@ namespace BrireRen.Database
             cs.UserID = username;
             cs.Password = password;
             cs.Database = restoreFile;
+            cs.DataSource = host;
+            cs.Port = port;
             FbRestore restoreSvc = new FbRestore();
             restoreSvc.ConnectionString = cs.ToString();
             restoreSvc.BackupFiles.Add(new FbBackupFile(backupFile, 2048));
@@ -610,7 +613,7 @@ namespace BrireRen.Database
             restoreSvc.Options = FbRestoreFlags.Replace | FbRestoreFlags.Create;
             
 
-            restoreSvc.ServiceOutput+= new ServiceOutputEventHandler(outputHandler);
+            restoreSvc.ServiceOutput+= outputHandler;
 
             restoreSvc.Execute();
 

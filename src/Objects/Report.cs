@@ -521,9 +521,49 @@ namespace BrireRen.Objects
       return returnValue;
     }
 
+    /// <summary>
+    /// Prints the rows as a table on the default printer, a column for each field; false when the
+    /// report cannot be run.
+    /// </summary>
     public bool Print()
     {
       bool returnValue = false;
+      List<List<object>> objects = ReportObjects;
+      if (objects != null)
+      {
+        Utilities.Printing.SolvePrintTableBlock table = new Utilities.Printing.SolvePrintTableBlock();
+        foreach (ReportField field in Fields)
+        {
+          Utilities.Printing.SolvePrintColumn column = new Utilities.Printing.SolvePrintColumn(field.Name);
+          switch (field.Alignment)
+          {
+            case FieldAlignment.Right:
+              column.Format.Alignment = System.Drawing.StringAlignment.Far;
+              break;
+            case FieldAlignment.Centre:
+              column.Format.Alignment = System.Drawing.StringAlignment.Center;
+              break;
+          }
+          table.Columns.Add(column);
+        }
+        for (int rowIndex = 1; rowIndex < objects.Count; rowIndex++)
+        {
+          Utilities.Printing.SolvePrintRow row = new Utilities.Printing.SolvePrintRow();
+          for (int fieldIndex = 0; fieldIndex < Fields.Count; fieldIndex++)
+          {
+            string format = string.IsNullOrEmpty(Fields[fieldIndex].Format) ? "{0}" : Fields[fieldIndex].Format;
+            row.Values.Add(string.Format(format, objects[rowIndex][fieldIndex]));
+          }
+          table.Rows.Add(row);
+        }
+        Utilities.Printing.SolvePrintEngine engine = new Utilities.Printing.SolvePrintEngine();
+        engine.Blocks.Add(table);
+        // The table breaks the page at MaxY, leaving room for its "Continued" line.
+        System.Drawing.Printing.PageSettings page = engine.Document.DefaultPageSettings;
+        table.MaxY = page.Bounds.Bottom - page.Margins.Bottom - 40;
+        engine.Print();
+        returnValue = true;
+      }
       return returnValue;
     }
 

@@ -70,7 +70,7 @@ namespace BrireRen.Utilities {
                 if (rows != null) {
                     filename = CorrectExtension(filename, ExportType.XML);
                     StreamWriter outFile = new StreamWriter(filename);
-                    outFile.WriteLine("<XML Version>");
+                    outFile.WriteLine("<?xml version=\"1.0\"?>");
                     outFile.WriteLine("<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\" xmlns:o=\"urn:schemas-microsoft-com:office:office\" xmlns:x=\"urn:schemas-microsoft-com:office:excel\" xmlns:ss=\"urn:schemas-microsoft-com:office:spreadsheet\">");
                     outFile.WriteLine("<Styles>");
                     outFile.WriteLine("<Style ss:ID=\"Header\"><NumberFormat ss:Format=\"@\"/><Interior ss:Color=\"#C0C0C0\" ss:Pattern=\"Solid\"/></Style>");
@@ -134,7 +134,7 @@ namespace BrireRen.Utilities {
         }
         public static bool ExportToXLS(string filename, List<List<object>> rows) {
 
-            bool success = false;
+            bool success = ExportToXML(filename, rows);
             return success;
         }
     }

@@ -109,6 +109,15 @@ namespace BrireRen.Database.SQL
                 DateTime date = (DateTime)value;
                 returnString = "CAST('" + date.ToString("yyyy-MM-dd") + "' AS DATE)";
             }
+            else if (type == typeof(object[]))
+            {
+                List<string> values = new List<string>();
+                foreach (object item in (object[])value)
+                {
+                    values.Add(ConvertValue(item));
+                }
+                returnString = "(" + string.Join(", ", values.ToArray()) + ")";
+            }
             else
             {
                 returnString = value.ToString();

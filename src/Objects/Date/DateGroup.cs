@@ -1,5 +1,6 @@
 using System; 
 using System.Xml.Serialization;
+using DateGroupType = BrireRen.Objects.GroupDate;
 
 namespace BrireRen.Objects.Date
 {

@@ -1,0 +1,12 @@
+namespace BrireRen.Objects.Settings
+{
+    public enum SettingType
+    {
+        String,
+        Password,
+        Boolean,
+        Integer,
+        List,
+        File
+    }
+}

@@ -1,0 +1,8 @@
+namespace BrireRen.SolveControls.Solve_iGrid
+{
+    public enum DateTimeEditMode
+    {
+        Date,
+        Time
+    }
+}
