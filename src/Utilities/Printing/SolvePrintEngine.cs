@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Drawing.Printing;
 
 namespace BrireRen.Utilities.Printing
@@ -39,6 +41,13 @@ namespace BrireRen.Utilities.Printing
         private void document_PrintPage(object sender, PrintPageEventArgs e)
         {
             e.HasMorePages = false;
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                // Mono's printer graphics put text in points but shapes in hundredths of an inch;
+                // drawing in points scaled to hundredths keeps the two together.
+                e.Graphics.PageUnit = GraphicsUnit.Point;
+                e.Graphics.ScaleTransform(0.72f, 0.72f);
+            }
             foreach (SolvePrintBlock block in blocks)
             {
                 // A block that runs over the page holds back the blocks after it until it is done.

@@ -1,0 +1,86 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using BrireRen.Database;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace BrireRen.Tests
+{
+    /// <summary>
+    /// A new database made from the shipped schema on the Firebird server at localhost:3050.
+    /// </summary>
+    public static class TestDatabase
+    {
+        public static readonly string Folder = Path.Combine(Path.GetTempPath(), "brireren-tests");
+
+        public static string NewPath()
+        {
+            Directory.CreateDirectory(Folder);
+            return Path.Combine(Folder, Guid.NewGuid().ToString("N") + ".fdb");
+        }
+
+        public static FbDatabase Create()
+        {
+            string path = NewPath();
+            string schema = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Database", "Schema.sql");
+            FbDatabase.CreateNewDatabase(path, schema, FbDatabase.DefaultUsername, FbDatabase.DefaultPassword, FbDatabase.DefaultHost, FbDatabase.DefaultPort);
+            FbDatabase database = new FbDatabase(FbDatabase.DefaultUsername, FbDatabase.DefaultPassword, path, FbDatabase.DefaultHost, FbDatabase.DefaultPort);
+            database.Open();
+            return database;
+        }
+    }
+
+    /// <summary>
+    /// Drives controls the way the window system does: their protected On... handlers, and
+    /// modal dialogs answered from a timer that runs inside the dialog's message loop.
+    /// </summary>
+    public static class UI
+    {
+        public static void Raise(Control control, string handler, EventArgs e)
+        {
+            MethodInfo method = null;
+            for (Type type = control.GetType(); method == null; type = type.BaseType)
+                method = type.GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, new[] { e.GetType() }, null)
+                    ?? type.GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            method.Invoke(control, new object[] { e });
+        }
+
+        public static void Click(Control control, MouseButtons button, int x, int y)
+        {
+            MouseEventArgs e = new MouseEventArgs(button, 1, x, y, 0);
+            Raise(control, "OnMouseDown", e);
+            Raise(control, "OnMouseUp", e);
+        }
+
+        /// <summary>
+        /// Runs answer on the first visible form whose type name is typeName once it opens.
+        /// </summary>
+        public static void OnDialog(string typeName, Action<Form> answer)
+        {
+            Timer timer = new Timer();
+            timer.Interval = 100;
+            timer.Tick += delegate
+            {
+                foreach (Form form in Application.OpenForms)
+                {
+                    if (form.GetType().Name == typeName && form.Visible)
+                    {
+                        timer.Stop();
+                        timer.Dispose();
+                        answer(form);
+                        return;
+                    }
+                }
+            };
+            timer.Start();
+        }
+
+        public static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true)[0];
+        }
+    }
+}

@@ -1,0 +1,184 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Xml;
+using BrireRen.Database;
+using BrireRen.Objects;
+using BrireRen.Utilities;
+using Xunit;
+
+namespace BrireRen.Tests
+{
+    public class ReportTests
+    {
+        private FbDatabase database = TestDatabase.Create();
+        private static readonly string SampleReport = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SampleReport.xml");
+
+        private void Register(params string[] dates)
+        {
+            foreach (string date in dates)
+            {
+                Registration registration = new Registration();
+                registration.Name = "User " + date;
+                registration.Date = DateTime.Parse(date);
+                registration.Save();
+            }
+        }
+
+        private static ReportParam Param(Report report, string variable)
+        {
+            return report.Params.Single(p => p.Variable == variable);
+        }
+
+        [Fact]
+        public void ImportReadsFieldsAndParams()
+        {
+            Report report = Report.Import(SampleReport);
+
+            Assert.Equal("Registrations", report.Name);
+            Assert.StartsWith("SELECT @group_date(", report.BaseSQL);
+            Assert.Equal(new[] { "GROUP_DATE", "REGISTRATIONS" }, report.Fields.Select(f => f.Key));
+            Assert.Equal(FieldAlignment.Right, report.Fields[1].Alignment);
+            Assert.Equal(typeof(long), report.Fields[1].Type);
+            Assert.Equal(DateTime.Now.Date, Param(report, "$to_date").Value);
+            Assert.Equal(GroupDate.Month, Param(report, "@group_date").Value);
+        }
+
+        [Fact]
+        public void SavedReportReadsItsFieldsAndParamsBack()
+        {
+            int? id = Report.Import(SampleReport).Save();
+
+            Report read = database.RowList<Report>(id.Value)[0];
+            Assert.Equal("Registrations", read.Name);
+            Assert.Equal(new[] { "Period", "Registrations" }, read.Fields.Select(f => f.Name));
+            Assert.Equal(FieldAlignment.Right, read.Fields[1].Alignment);
+            Assert.All(read.Fields, f => Assert.Equal(id.Value, f.ReportId));
+            Assert.Equal(GroupDate.Month, Param(read, "@group_date").Value);
+            Assert.Equal(typeof(DateTime), Param(read, "$to_date").Type);
+        }
+
+        [Fact]
+        public void SqlPutsInValuesAndGroupsDates()
+        {
+            Report report = Report.Import(SampleReport);
+            Param(report, "$to_date").Value = new DateTime(2026, 3, 31);
+
+            string sql = report.SQL;
+            Assert.Contains("<= '2026-03-31'", sql);
+            Assert.Contains("cast(extract(year from r.\"DATE\")||'.'||extract(month from r.\"DATE\")||'.'||1 as date) as \"GROUP_DATE\"", sql);
+            Assert.Equal("{0:MMM yyyy}", report.Fields[0].Format);
+
+            Param(report, "@group_date").Value = GroupDate.Year;
+            Assert.Contains("||'.'||1||'.'||1 as date)", report.SQL);
+            Assert.Equal("{0:yyyy}", report.Fields[0].Format);
+
+            report.BaseSQL = "SELECT @formatted_date(r.\"DATE\") FROM \"REGISTRATION\" r";
+            report.Fields.Add(new ReportField("FORMATTED_DATE", "Date"));
+            Assert.Contains("extract(day from r.\"DATE\") as date) as \"FORMATTED_DATE\"", report.SQL);
+            Assert.Equal("{0:yyyy}", report.Fields[2].Format);
+        }
+
+        [Fact]
+        public void ReportObjectsGivesFieldsThenRows()
+        {
+            Register("2026-01-05 10:00", "2026-01-20", "2026-03-03", "2026-05-01");
+            Report report = Report.Import(SampleReport);
+            Param(report, "$to_date").Value = new DateTime(2026, 3, 31);
+
+            List<List<object>> objects = report.ReportObjects;
+            Assert.Same(report.Fields[0], objects[0][0]);
+            Assert.Equal(3, objects.Count);
+            Assert.Equal(new object[] { new DateTime(2026, 1, 31), 2L }, objects[1]);
+            Assert.Equal(new object[] { new DateTime(2026, 3, 31), 1L }, objects[2]);
+
+            Param(report, "@group_date").Value = GroupDate.Year;
+            Assert.Equal(new object[] { new DateTime(2026, 12, 31), 3L }, report.ReportObjects[1]);
+
+            report.BaseSQL = "SELECT nothing FROM nowhere";
+            Assert.Null(report.ReportObjects);
+            Assert.False(report.Print());
+        }
+
+        [Fact]
+        public void ExportWritesCsvXmlAndXls()
+        {
+            Register("2026-02-02");
+            Report report = Report.Import(SampleReport);
+            string file = Path.Combine(TestDatabase.Folder, Guid.NewGuid().ToString("N"));
+
+            Assert.True(report.Export(file, GenericExport.ExportType.CSV));
+            Assert.Equal("\"Period\",\"Registrations\"", File.ReadAllLines(file + ".csv")[0]);
+            Assert.EndsWith(",\"1\"", File.ReadAllLines(file + ".csv")[1]);
+
+            Assert.True(report.Export(file + "-xml", GenericExport.ExportType.XML));
+            Assert.True(report.Export(file + "-xls", GenericExport.ExportType.XLS));
+            foreach (string name in new[] { file + "-xml.xls", file + "-xls.xls" })
+            {
+                XmlDocument workbook = new XmlDocument();
+                workbook.Load(name);
+                XmlNodeList data = workbook.GetElementsByTagName("Data", "urn:schemas-microsoft-com:office:spreadsheet");
+                Assert.Equal(new[] { "Period", "Registrations", "2026-02-28T00:00:00", "1" }, data.Cast<XmlNode>().Select(n => n.InnerText));
+            }
+
+            Assert.True(report.Export(file + ".csv", null));
+            Assert.True(report.Export(file + ".xml", null));
+            Assert.True(File.Exists(file + ".xml.xls"));
+            Assert.False(report.Export(file + ".txt", null));
+        }
+
+        [Fact]
+        public void PrintMakesAPdfOverSeveralPages()
+        {
+            for (int i = 0; i < 80; i++)
+            {
+                DBEnum row = new DBEnum();
+                row.Type = "Print";
+                row.Name = "Row " + i.ToString("00");
+                row.Value = i;
+                row.Save();
+            }
+            Report report = new Report();
+            report.BaseSQL = "SELECT \"NAME\", \"VALUE\" FROM \"ENUM\" ORDER BY \"VALUE\"";
+            report.Fields.Add(new ReportField("NAME", "Name"));
+            ReportField value = new ReportField("VALUE", "Value");
+            value.Format = "{0:000}";
+            value.Alignment = FieldAlignment.Right;
+            report.Fields.Add(value);
+
+            string folder = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
+            DateTime started = DateTime.Now.AddSeconds(-1);
+            Assert.True(report.Print());
+
+            // CUPS writes the PDF a little after the job is sent.
+            string text = "";
+            for (int i = 0; i < 60 && !text.Contains("079"); i++)
+            {
+                Thread.Sleep(500);
+                string pdf = Directory.Exists(folder) ? Directory.GetFiles(folder, "*.pdf").FirstOrDefault(f => File.GetLastWriteTime(f) >= started) : null;
+                if (pdf != null)
+                    text = Run("pdftotext", "-layout \"" + pdf + "\" -") + Run("pdfinfo", "\"" + pdf + "\"");
+            }
+            Assert.Matches(@"Row 00 +000", text);
+            Assert.Contains("Continued on next page...", text);
+            Assert.Matches(@"Row 79 +079", text);
+            Assert.Matches(@"Pages: +2\b", text);
+        }
+
+        private static string Run(string program, string arguments)
+        {
+            ProcessStartInfo start = new ProcessStartInfo(program, arguments);
+            start.UseShellExecute = false;
+            start.RedirectStandardOutput = true;
+            using (Process process = Process.Start(start))
+            {
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return output;
+            }
+        }
+    }
+}
