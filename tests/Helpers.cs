@@ -78,6 +78,36 @@ namespace BrireRen.Tests
             timer.Start();
         }
 
+        /// <summary>
+        /// A right click that closes the context menu once it is up, so the test goes on.
+        /// </summary>
+        public static void RightClick(Control control, ContextMenu menu, int x, int y)
+        {
+            EventHandler close = null;
+            close = delegate
+            {
+                menu.Popup -= close;
+                control.BeginInvoke((MethodInvoker)delegate
+                {
+                    object tracker = typeof(Menu).GetField("tracker", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
+                    tracker.GetType().GetMethod("Deactivate", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(tracker, null);
+                });
+            };
+            menu.Popup += close;
+            Raise(control, "OnMouseUp", new MouseEventArgs(MouseButtons.Right, 1, x, y, 0));
+        }
+
+        public static T Shown<T>(T control) where T : Control
+        {
+            Form form = new Form();
+            form.ClientSize = new System.Drawing.Size(600, 400);
+            control.Dock = DockStyle.Fill;
+            form.Controls.Add(control);
+            form.Show();
+            Application.DoEvents();
+            return control;
+        }
+
         public static T Find<T>(Control parent, string name) where T : Control
         {
             return (T)parent.Controls.Find(name, true)[0];
