@@ -99,6 +99,19 @@ namespace BrireRen.SolveControls
                 this.Invalidate();
             }
         }
+        protected override void OnPaintBackground(PaintEventArgs e)
+        {
+            // The tinted buffer stands in for the background image once it has been built.
+            if (backgroundBuffer != null)
+            {
+                e.Graphics.DrawImageUnscaled(backgroundBuffer, 0, 0);
+            }
+            else
+            {
+                base.OnPaintBackground(e);
+            }
+        }
+
         protected override void OnResize(EventArgs e)
         {
             // During a drag-resize the rebuild waits for OnResizeEnd so it isn't redone on every

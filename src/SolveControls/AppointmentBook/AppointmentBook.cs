@@ -48,7 +48,7 @@ namespace BrireRen.SolveControls.AppointmentBook
         private DateTime selectedTime = DateTime.Now;
         private DateTime startTime = DateTime.Now;
         private DateTime endTime = DateTime.Now.AddMinutes(10);
-        private DateTime baseDate = DateTime.Now;
+        private DateTime baseDate = DateTime.Today;
         private VScrollBar verticalScrollbar;
         private HScrollBar horizontalScrollbar;
         private bool selecting = false;
