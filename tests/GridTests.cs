@@ -90,7 +90,7 @@ namespace BrireRen.Tests
             UI.RightClick(grid, grid.ContextMenu, 5, 5);
             Assert.Equal(new[] { "Print", "Export" }, grid.ContextMenu.MenuItems.Cast<MenuItem>().Select(m => m.Text));
 
-            string file = Path.Combine(TestDatabase.Folder, Guid.NewGuid().ToString("N") + ".xls");
+            string file = Path.ChangeExtension(TestDatabase.NewPath(), ".xls");
             UI.OnDialog("DialogForm", dialog =>
             {
                 dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && !c.Text.Contains("*.")).Text = file;
