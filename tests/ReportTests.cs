@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml;
 using BrireRen.Database;
@@ -133,7 +135,7 @@ namespace BrireRen.Tests
         [Fact]
         public void PrintMakesAPdfOverSeveralPages()
         {
-            for (int i = 0; i < 80; i++)
+            for (int i = 0; i < 120; i++)
             {
                 DBEnum row = new DBEnum();
                 row.Type = "Print";
@@ -154,18 +156,23 @@ namespace BrireRen.Tests
             Assert.True(report.Print());
 
             // CUPS writes the PDF a little after the job is sent.
-            string text = "";
-            for (int i = 0; i < 60 && !text.Contains("079"); i++)
+            string text = "", pdf = null;
+            for (int i = 0; i < 60 && !text.Contains("Row 119"); i++)
             {
                 Thread.Sleep(500);
-                string pdf = Directory.Exists(folder) ? Directory.GetFiles(folder, "*.pdf").FirstOrDefault(f => File.GetLastWriteTime(f) >= started) : null;
+                pdf = Directory.Exists(folder) ? Directory.GetFiles(folder, "*.pdf").FirstOrDefault(f => File.GetLastWriteTime(f) >= started) : null;
                 if (pdf != null)
                     text = Run("pdftotext", "-layout \"" + pdf + "\" -") + Run("pdfinfo", "\"" + pdf + "\"");
             }
             Assert.Matches(@"Row 00 +000", text);
             Assert.Contains("Continued on next page...", text);
-            Assert.Matches(@"Row 79 +079", text);
-            Assert.Matches(@"Pages: +2\b", text);
+            Assert.Matches(@"Row 119 +119", text);
+            Assert.Matches(@"Pages: +3\b", text);
+            // Every page is drawn at one scale, with the right-aligned heading over its values.
+            double[] rightEdges = Regex.Matches(Run("pdftotext", "-bbox \"" + pdf + "\" -"), "xMax=\"([0-9.]+)\"[^>]*>(Value|000)<").Cast<Match>()
+                .Select(m => double.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
+            Assert.Equal(4, rightEdges.Length);
+            Assert.InRange(rightEdges.Max() - rightEdges.Min(), 0, 1);
         }
 
         private static string Run(string program, string arguments)

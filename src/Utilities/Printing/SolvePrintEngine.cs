@@ -44,7 +44,9 @@ namespace BrireRen.Utilities.Printing
             if (Type.GetType("Mono.Runtime") != null)
             {
                 // Mono's printer graphics put text in points but shapes in hundredths of an inch;
-                // drawing in points scaled to hundredths keeps the two together.
+                // drawing in points scaled to hundredths keeps the two together. The page's
+                // Graphics keeps its transform from the page before, so each page starts afresh.
+                e.Graphics.ResetTransform();
                 e.Graphics.PageUnit = GraphicsUnit.Point;
                 e.Graphics.ScaleTransform(0.72f, 0.72f);
             }

@@ -64,9 +64,9 @@ namespace BrireRen.Utilities.Printing {
             g.FillRectangle(Brushes.LightGray, x1, y1, (float)rectangle.Width, (float)font.Height);
             RectangleF r;
             foreach (SolvePrintColumn column in columns) {
+                if (column.Width == 0) column.Width = columnWidth;
                 r = new RectangleF(x1, y1, (float)column.Width, (float)font.Height);
                 g.DrawString(column.Text, font, Brushes.Black, r, column.Format);
-                if (column.Width == 0) column.Width = columnWidth;
                 x1 += column.Width;
             }
             font = new Font(FontFamily.GenericSansSerif, 10, FontStyle.Regular);
