@@ -202,6 +202,7 @@ namespace BrireRen.Tests
                 UI.Raise(list, "OnDrawItem", new DrawItemEventArgs(g, list.Font, new Rectangle(0, 65, 200, 65), 1, DrawItemState.None, Color.Black, Color.White));
             }
             Assert.True(Inked(bitmap, 25, 45), "subtitle of the list item");
+            Assert.True(Inked(bitmap, 66, 88), "text of the plain item after it");
             Assert.False(Inked(bitmap, 90, 110), "nothing under a plain item");
         }
 

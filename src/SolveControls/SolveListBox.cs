@@ -65,7 +65,9 @@ namespace BrireRen.SolveControls
                 if (lookFor == true)
                 {
                     // Clipping to the item bounds keeps the subtitle from spilling into the next
-                    // item when the text is taller than the fixed row height.
+                    // item when the text is taller than the fixed row height. The clip is put back
+                    // afterwards, as the items may share one Graphics.
+                    Region clip = e.Graphics.Clip;
                     e.Graphics.SetClip(e.Bounds);
                     Font subFont = new Font(FontFamily.GenericSansSerif, 9);
                     // An alpha of 200 out of 255 makes the subtitle slightly lighter than the
@@ -83,6 +85,7 @@ namespace BrireRen.SolveControls
 
                     e.Graphics.DrawString(item.Text, Font, foreBrush, (RectangleF)e.Bounds);
                     e.Graphics.DrawString(item.SubText, subFont, subForeBrush, subTextRectangle);
+                    e.Graphics.Clip = clip;
                 }
                 else
                 {
