@@ -77,6 +77,11 @@ namespace BrireRen.Tests
             where.And(database.GetField<DBEnum>("Value"), OperatorSQL.LessThan, 3);
             where.And(database.GetField<DBEnum>("Name"), OperatorSQL.Like, "%ll");
             Assert.Equal(new[] { "Small" }, Names(database.RowList<DBEnum>(where)));
+
+            DBEnum blank = new DBEnum();
+            blank.Name = "Blank";
+            blank.Save();
+            Assert.Equal(new[] { "Blank" }, Names(database.RowList<DBEnum>("Text", OperatorSQL.IsNull, null)));
         }
 
         private static string[] Names(DBEnum[] rows)

@@ -22,7 +22,7 @@ namespace BrireRen.Database.SQL
             for (int i = 0; i < fieldList.Count; i++)
             {
                 string fieldString;
-                if (valueList[i].GetType() == typeof(DateTime))
+                if (valueList[i] is DateTime)
                 {
                     fieldString = "CAST(" + fieldList[i].ToString() + " AS DATE)";
                 }
@@ -32,7 +32,7 @@ namespace BrireRen.Database.SQL
                 }
                 returnString += fieldString + " " 
                     + ConvertOperator(operatorList[i]) + " " 
-                    + ConvertValue(valueList[i]) + " ";
+                    + (operatorList[i] == OperatorSQL.IsNull ? "" : ConvertValue(valueList[i])) + " ";
                 if (i != (fieldList.Count) - 1)
                 {
                     returnString += "AND ";
