@@ -106,6 +106,17 @@ namespace BrireRen.Tests
             Assert.Equal(new[] { "a", "c" }, Names(database.RowList<DBEnum>("Type", "T")));
             Assert.Equal(10, database.RowList<DBEnum>("Name", "a")[0].Value);
             Assert.Throws<Exception>(() => database.ExecuteOther("SELECT FROM nowhere"));
+
+            // A new FbDatabase connects on its first command, whichever it is.
+            Unopened().ExecuteOther("INSERT INTO \"ENUM\" (\"TYPE\", \"NAME\", \"VALUE\") VALUES ('T', 'd', 4)");
+            Unopened();
+            SaveEnum("T", "e", 5);
+            Assert.Equal(new[] { "a", "c", "d", "e" }, Names(Unopened().RowList<DBEnum>("Type", "T")));
+        }
+
+        private FbDatabase Unopened()
+        {
+            return new FbDatabase(FbDatabase.DefaultUsername, FbDatabase.DefaultPassword, database.Path, FbDatabase.DefaultHost, FbDatabase.DefaultPort);
         }
 
         [Fact]

@@ -179,8 +179,8 @@ namespace BrireRen.Database
         {
             try
             {
-                FbCommand command = new FbCommand(sql.ToString(), connection);
                 Open();
+                FbCommand command = new FbCommand(sql.ToString(), connection);
                 command.ExecuteScalar();
             }
             catch (Exception ex)
@@ -233,9 +233,9 @@ namespace BrireRen.Database
 
             try
             {
+                Open();
                 FbCommand command = new FbCommand(sql.ToString(), connection);
                 command.Parameters.AddRange(sql.Parameters);
-                Open();
                 if (sql.GetType() == typeof(UpdateSQL))
                 {
                     UpdateSQL update = (UpdateSQL)sql;
@@ -274,8 +274,8 @@ namespace BrireRen.Database
         {
             try
             {
-                FbCommand command = new FbCommand(sql, connection);
                 Open();
+                FbCommand command = new FbCommand(sql, connection);
                 FbDataReader reader = command.ExecuteReader();
                 return reader;
             }
