@@ -18,6 +18,7 @@ namespace BrireRen.Tests
             Assert.Equal(new DateTime(2026, 1, 1, 10, 4, 0), Utilities.Utilities.RoundSeconds(new DateTime(2026, 1, 1, 10, 4, 30)));
             Assert.Equal(new DateTime(2026, 1, 1, 10, 15, 0), Utilities.Utilities.RoundMinutes(new DateTime(2026, 1, 1, 10, 7, 0), 15, true));
             Assert.Equal(new DateTime(2026, 1, 1, 10, 0, 0), Utilities.Utilities.RoundMinutes(new DateTime(2026, 1, 1, 10, 7, 0), 15, false));
+            Assert.Equal(new DateTime(2026, 1, 1, 11, 0, 0), Utilities.Utilities.RoundMinutes(new DateTime(2026, 1, 1, 10, 59, 45), 15, true));
             Assert.Equal(new DateTime(2028, 2, 29), Utilities.Utilities.GetLastDayOfMonth(new DateTime(2028, 2, 10)));
             Assert.Equal(new DateTime(2026, 12, 31), Utilities.Utilities.GetLastDayOfYear(new DateTime(2026, 2, 10)));
             Assert.Matches("^[0-9]{14}$", Utilities.Utilities.DateTimeStamp());

@@ -56,11 +56,12 @@ namespace BrireRen.Utilities
         /// </summary>
         public static DateTime RoundMinutes(DateTime dt, int minuteInterval, bool roundUp)
         {
-            DateTime tmp = RoundSeconds(dt);
+            DateTime tmp = dt;
             if (tmp > DateTime.MinValue && tmp < DateTime.MaxValue)
             {
                 int actualMinutes = dt.Minute;
-                tmp = tmp.AddMinutes(-tmp.Minute);
+                // Back to the hour; the seconds are dropped, not rounded into the next hour.
+                tmp = tmp.Date.AddHours(tmp.Hour);
                 int quotient = actualMinutes / minuteInterval;
                 int remainder = actualMinutes % minuteInterval;
                 if (roundUp)
