@@ -233,6 +233,7 @@ namespace BrireRen.Tests
         public void SolveFormTintsItsBackgroundImage()
         {
             SolveForm form = new SolveForm();
+            Assert.Equal(AutoValidate.Disable, form.AutoValidate);
             Bitmap red = new Bitmap(10, 10);
             using (Graphics g = Graphics.FromImage(red)) g.Clear(Color.Red);
             form.BackgroundImage = red;

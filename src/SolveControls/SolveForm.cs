@@ -26,6 +26,7 @@ namespace BrireRen.SolveControls
 
         public SolveForm()
         {
+            InitializeComponent();
             this.SetStyle(ControlStyles.OptimizedDoubleBuffer, true);
         }
 
