@@ -113,6 +113,7 @@ namespace BrireRen.Tests
         [Fact]
         public void PropertyGridShowsEachKindOfValue()
         {
+            Assert.Equal(true, new SolvePropertyGrid("key").AddProperty("Active", true).Value);
             SolvePropertyGrid grid = UI.Shown(new SolvePropertyGrid());
             iGCell check = grid.AddProperty("Active", true);
             iGCell choice = grid.AddProperty("Group", null, typeof(GroupDate));

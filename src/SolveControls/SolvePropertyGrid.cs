@@ -21,7 +21,9 @@ namespace BrireRen.SolveControls {
             this.InitializeComponent();
         }
         
-        public SolvePropertyGrid(string key) : base(key) { }
+        public SolvePropertyGrid(string key) : base(key) {
+            this.InitializeComponent();
+        }
         
         public void SetCategory(string category) {
             this.category = category;
