@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -104,10 +105,25 @@ namespace BrireRen.Tests
             Assert.Equal(new[] { "Name", "Date", "Ann", "2026-03-05T00:00:00", "Bob", "1900-07-09T00:00:00" },
                 workbook.GetElementsByTagName("Data", "urn:schemas-microsoft-com:office:spreadsheet").Cast<XmlNode>().Select(n => n.InnerText));
 
+            // The preview's pages draw 80 rows between them: none is drawn twice.
+            grid.FillRows(Enumerable.Range(0, 80).Select(i => Row("Visit " + i, new DateTime(2026, 3, 5), "")).ToArray());
             PrintPreviewDialog preview = null;
             UI.OnDialog("PrintPreviewDialog", dialog => { preview = (PrintPreviewDialog)dialog; dialog.Close(); });
             grid.ContextMenu.MenuItems[0].PerformClick();
-            Assert.NotNull(preview.Document);
+            PreviewPrintController controller = new PreviewPrintController();
+            preview.Document.PrintController = controller;
+            preview.Document.Print();
+            Margins margins = preview.Document.DefaultPageSettings.Margins;
+            int rows = 0;
+            foreach (PreviewPageInfo page in controller.GetPreviewPageInfo())
+            {
+                // A grey line tops the heading and ends it and each row, above the footer.
+                Bitmap image = new Bitmap(page.Image);
+                rows -= 2;
+                for (int y = margins.Top; y < image.Height - margins.Bottom - 15; y++)
+                    if (image.GetPixel(margins.Left + 1, y).ToArgb() == Color.Gray.ToArgb() && image.GetPixel(margins.Left + 1, y - 1).ToArgb() != Color.Gray.ToArgb()) rows++;
+            }
+            Assert.Equal(80, rows);
         }
 
         [Fact]

@@ -55,24 +55,22 @@ namespace TenTec.Windows.iGridLib.Printing
         {
             this.grid = grid;
             PrintDocument document = new PrintDocument();
-            document.BeginPrint += delegate
-            {
-                // Rows are split into pages before printing, so that %[PageCount] is known.
-                pageStarts = new List<int>();
-                Rectangle bounds = document.DefaultPageSettings.Bounds;
-                Margins margins = document.DefaultPageSettings.Margins;
-                bounds = Rectangle.FromLTRB(bounds.Left + margins.Left, bounds.Top + margins.Top, bounds.Right - margins.Right, bounds.Bottom - margins.Bottom);
-                int row = 0;
-                do
-                {
-                    pageStarts.Add(row);
-                    row = PrintPage(null, bounds, pageStarts.Count, row);
-                }
-                while (row < grid.Rows.Count);
-                page = 0;
-            };
+            document.BeginPrint += delegate { page = 0; };
             document.PrintPage += delegate(object sender, PrintPageEventArgs e)
             {
+                if (page == 0)
+                {
+                    // Rows are split into pages on the rectangle the pages are drawn on, before the
+                    // first is drawn, so that %[PageCount] is known.
+                    pageStarts = new List<int>();
+                    int row = 0;
+                    do
+                    {
+                        pageStarts.Add(row);
+                        row = PrintPage(null, e.MarginBounds, pageStarts.Count, row);
+                    }
+                    while (row < grid.Rows.Count);
+                }
                 PrintPage(e.Graphics, e.MarginBounds, page + 1, pageStarts[page]);
                 page++;
                 e.HasMorePages = page < pageStarts.Count;
