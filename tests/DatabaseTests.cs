@@ -77,6 +77,10 @@ namespace BrireRen.Tests
             where.And(database.GetField<DBEnum>("Value"), OperatorSQL.LessThan, 3);
             where.And(database.GetField<DBEnum>("Name"), OperatorSQL.Like, "%ll");
             Assert.Equal(new[] { "Small" }, Names(database.RowList<DBEnum>(where)));
+            where = new WhereSQL(database.GetField<DBEnum>("Value"), OperatorSQL.In, new List<int> { 2, 3 });
+            Assert.Equal(new[] { "Large", "Medium", "Round" }, Names(database.RowList<DBEnum>(where)));
+            // A decimal comma in the culture stays out of the SQL.
+            Culture.Run("de-DE", () => Assert.Equal(new[] { "Medium", "Round", "Small" }, Names(database.RowList<DBEnum>("Value", OperatorSQL.LessThan, 2.5))));
 
             DBEnum blank = new DBEnum();
             blank.Name = "Blank";

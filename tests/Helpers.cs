@@ -33,6 +33,26 @@ namespace BrireRen.Tests
         }
     }
 
+    public static class Culture
+    {
+        /// <summary>
+        /// Runs action with the thread's culture set to name, then puts the culture back.
+        /// </summary>
+        public static void Run(string name, Action action)
+        {
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(name);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+    }
+
     /// <summary>
     /// Drives controls the way the window system does: their protected On... handlers, and
     /// modal dialogs answered from a timer that runs inside the dialog's message loop.

@@ -109,10 +109,10 @@ namespace BrireRen.Database.SQL
                 DateTime date = (DateTime)value;
                 returnString = "CAST('" + date.ToString("yyyy-MM-dd") + "' AS DATE)";
             }
-            else if (type == typeof(object[]))
+            else if (value is System.Collections.IEnumerable)
             {
                 List<string> values = new List<string>();
-                foreach (object item in (object[])value)
+                foreach (object item in (System.Collections.IEnumerable)value)
                 {
                     values.Add(ConvertValue(item));
                 }
@@ -120,7 +120,7 @@ namespace BrireRen.Database.SQL
             }
             else
             {
-                returnString = value.ToString();
+                returnString = Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
             }
             return returnString;
         }
