@@ -115,7 +115,8 @@ namespace BrireRen.Tests
             Unopened().ExecuteOther("INSERT INTO \"ENUM\" (\"TYPE\", \"NAME\", \"VALUE\") VALUES ('T', 'd', 4)");
             Unopened();
             SaveEnum("T", "e", 5);
-            Assert.Equal(new[] { "a", "c", "d", "e" }, Names(Unopened().RowList<DBEnum>("Type", "T")));
+            Unopened().ExecuteBatch("INSERT INTO \"ENUM\" (\"TYPE\", \"NAME\", \"VALUE\") VALUES ('T', 'f', 6);");
+            Assert.Equal(new[] { "a", "c", "d", "e", "f" }, Names(Unopened().RowList<DBEnum>("Type", "T")));
         }
 
         private FbDatabase Unopened()

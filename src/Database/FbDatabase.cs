@@ -196,6 +196,7 @@ namespace BrireRen.Database
         {
             try
             {
+                Open();
                 FbBatchExecution fbe = new FbBatchExecution(connection);
 
                 foreach (string sql in commandList)
@@ -346,18 +347,24 @@ namespace BrireRen.Database
 
             List<T> rows = new List<T>();
 
-            while (reader.Read())
+            try
             {
-                // T needs a public parameterless constructor; without one GetConstructor returns
-                // null and Invoke throws.
-                T row = (T)typeof(T).GetConstructor(Type.EmptyTypes).Invoke(null);
-                // Each record reads the alias list from its start.
-                fieldIndex = 0;
-                ReadInto(reader, row);
+                while (reader.Read())
+                {
+                    // T needs a public parameterless constructor; without one GetConstructor returns
+                    // null and Invoke throws.
+                    T row = (T)typeof(T).GetConstructor(Type.EmptyTypes).Invoke(null);
+                    // Each record reads the alias list from its start.
+                    fieldIndex = 0;
+                    ReadInto(reader, row);
 
-                rows.Add(row);
+                    rows.Add(row);
+                }
             }
-            reader.Close();
+            finally
+            {
+                reader.Close();
+            }
             return rows.ToArray();
         }
 
