@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
@@ -103,6 +104,12 @@ namespace BrireRen.Tests
             report.BaseSQL = "SELECT nothing FROM nowhere";
             Assert.Null(report.ReportObjects);
             Assert.False(report.Print());
+
+            // Each read closes its reader, which ends the reader's transaction.
+            IDataReader open = database.ExecuteLoad("SELECT COUNT(*) FROM MON$TRANSACTIONS WHERE MON$ATTACHMENT_ID = CURRENT_CONNECTION");
+            open.Read();
+            Assert.Equal(1, Convert.ToInt32(open[0]));
+            open.Close();
         }
 
         [Fact]

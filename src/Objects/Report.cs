@@ -89,9 +89,10 @@ namespace BrireRen.Objects
       get
       {
         List<List<object>> returnValue = new List<List<object>>();
+        FbDataReader reader = null;
         try
         {
-          FbDataReader reader = Load();
+          reader = Load();
           List<object> labelList = new List<object>();
           foreach (ReportField fd in Fields)
           {
@@ -149,6 +150,13 @@ namespace BrireRen.Objects
         catch (Exception)
         {
           returnValue = null;
+        }
+        finally
+        {
+          if (reader != null)
+          {
+            reader.Close();
+          }
         }
 
         return returnValue;
