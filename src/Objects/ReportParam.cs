@@ -64,7 +64,7 @@ namespace BrireRen.Objects {
 
         public object Value {
             get {
-                value = DefaultValue;
+                object value = DefaultValue;
                 if (value == null) {
                     if (type == typeof(DateTime)) {
                         value = DateTime.Now.Date;
@@ -87,7 +87,9 @@ namespace BrireRen.Objects {
                 if (type.IsEnum && value != null) {
                     this.value = Enum.Parse(type, value.ToString());
                 }
-                this.value = value;
+                else {
+                    this.value = value;
+                }
             }
         }
 
