@@ -47,6 +47,7 @@ namespace BrireRen.Tests
             Assert.Equal(FieldAlignment.Right, report.Fields[1].Alignment);
             Assert.Equal(typeof(long), report.Fields[1].Type);
             Assert.Equal(DateTime.Now.Date, Param(report, "$to_date").Value);
+            Assert.Null(Param(report, "$to_date").DefaultValue);
             Assert.Equal(GroupDate.Month, Param(report, "@group_date").Value);
         }
 
@@ -100,6 +101,10 @@ namespace BrireRen.Tests
 
             Param(report, "@group_date").Value = GroupDate.Year;
             Assert.Equal(new object[] { new DateTime(2026, 12, 31), 3L }, report.ReportObjects[1]);
+            // A group_date with no value groups by day, as its SQL does.
+            Param(report, "@group_date").Type = typeof(string);
+            Param(report, "@group_date").DefaultValue = null;
+            Assert.Equal(new object[] { new DateTime(2026, 1, 5), 1L }, report.ReportObjects[1]);
 
             report.BaseSQL = "SELECT nothing FROM nowhere";
             Assert.Null(report.ReportObjects);

@@ -120,7 +120,7 @@ namespace BrireRen.Objects
                 if (gd != null)
                 {
                   DateTime value = (DateTime)reader[fd.Key];
-                  switch ((GroupDate)gd.Value)
+                  switch ((GroupDate)(gd.Value ?? GroupDate.Day))
                   {
                     case GroupDate.Day:
                       break;
@@ -491,7 +491,7 @@ namespace BrireRen.Objects
             }
             break;
           case XmlNodeType.EndElement:
-            switch (reader.Name)
+            switch (reader.Name.ToLower())
             {
               case "field":
                 returnValue.Fields.Add(field);
