@@ -24,6 +24,7 @@ namespace BrireRen.Tests
             Assert.Matches("^[0-9]{14}$", Utilities.Utilities.DateTimeStamp());
             Assert.Equal(1.05, Utilities.Utilities.RoundToNearestFiveCents(1.03), 6);
             Assert.Equal(1.00, Utilities.Utilities.RoundToNearestFiveCents(1.02), 6);
+            Assert.Equal(-1.05, Utilities.Utilities.RoundToNearestFiveCents(-1.03), 6);
             Assert.EndsWith("  30.5 mins", Formats.TimeRangeString(new DateTime(2026, 1, 1, 9, 0, 0), new DateTime(2026, 1, 1, 9, 30, 30)));
             Assert.Equal(TimeSpan.FromMinutes(90), new TimeRange(DateTime.Today, DateTime.Today.AddMinutes(90)).Span);
         }

@@ -133,6 +133,12 @@ namespace BrireRen.Utilities
         {
             double newAmount = amount;
             double remainder = amount % round;
+            // % keeps the sign of a negative amount; the remainder is measured up from the step
+            // below in either case.
+            if (remainder < 0)
+            {
+                remainder += round;
+            }
             if (remainder > round / 2)
             {
                 newAmount += (round - remainder);
