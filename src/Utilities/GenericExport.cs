@@ -66,10 +66,11 @@ namespace BrireRen.Utilities {
         public static bool ExportToXML(string filename, List<List<object>> rows) {
 
             bool success = false;
+            StreamWriter outFile = null;
             try {
                 if (rows != null) {
                     filename = CorrectExtension(filename, ExportType.XML);
-                    StreamWriter outFile = new StreamWriter(filename);
+                    outFile = new StreamWriter(filename);
                     outFile.WriteLine("<?xml version=\"1.0\"?>");
                     outFile.WriteLine("<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\" xmlns:o=\"urn:schemas-microsoft-com:office:office\" xmlns:x=\"urn:schemas-microsoft-com:office:excel\" xmlns:ss=\"urn:schemas-microsoft-com:office:spreadsheet\">");
                     outFile.WriteLine("<Styles>");
@@ -96,7 +97,7 @@ namespace BrireRen.Utilities {
                                     else if (item is DateTime) {
                                         DateTime outDate = (DateTime)item;
                                         if (outDate.Year < 1900) {
-                                            outDate = new DateTime(1900, outDate.Month, outDate.Day, outDate.Hour, outDate.Minute, outDate.Second);
+                                            outDate = outDate.AddYears(1900 - outDate.Year);
                                         }
                                         if (outDate.TimeOfDay == TimeSpan.Zero) {
                                             outFile.WriteLine("<Cell ss:StyleID=\"Date\"><Data ss:Type=\"DateTime\">" + outDate.ToString("yyyy-MM-ddTHH:mm:ss") + "</Data></Cell>");
@@ -109,7 +110,7 @@ namespace BrireRen.Utilities {
                                         outFile.WriteLine("<Cell ss:StyleID=\"Integer\"><Data ss:Type=\"Number\">" + item.ToString() + "</Data></Cell>");
                                     }
                                     else if (item is double) {
-                                        outFile.WriteLine("<Cell ss:StyleID=\"Decimal\"><Data ss:Type=\"Number\">" + item.ToString() + "</Data></Cell>");
+                                        outFile.WriteLine("<Cell ss:StyleID=\"Decimal\"><Data ss:Type=\"Number\">" + ((double)item).ToString(System.Globalization.CultureInfo.InvariantCulture) + "</Data></Cell>");
                                     }
                                     else {
                                         outFile.WriteLine("<Cell ss:StyleID=\"String\"><Data ss:Type=\"String\">" + System.Security.SecurityElement.Escape(item.ToString()) + "</Data></Cell>");
@@ -129,6 +130,11 @@ namespace BrireRen.Utilities {
             }
             catch {
                 success = false;
+            }
+            finally {
+                if (outFile != null) {
+                    outFile.Close();
+                }
             }
             return success;
         }
