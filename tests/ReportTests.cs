@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
+using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -11,6 +12,7 @@ using System.Xml;
 using BrireRen.Database;
 using BrireRen.Objects;
 using BrireRen.Utilities;
+using BrireRen.Utilities.Printing;
 using Xunit;
 
 namespace BrireRen.Tests
@@ -163,19 +165,11 @@ namespace BrireRen.Tests
             value.Alignment = FieldAlignment.Right;
             report.Fields.Add(value);
 
-            string folder = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
             DateTime started = DateTime.Now.AddSeconds(-1);
             Assert.True(report.Print());
 
-            // CUPS writes the PDF a little after the job is sent.
-            string text = "", pdf = null;
-            for (int i = 0; i < 60 && !text.Contains("Row 119"); i++)
-            {
-                Thread.Sleep(500);
-                pdf = Directory.Exists(folder) ? Directory.GetFiles(folder, "*.pdf").FirstOrDefault(f => File.GetLastWriteTime(f) >= started) : null;
-                if (pdf != null)
-                    text = Run("pdftotext", "-layout \"" + pdf + "\" -") + Run("pdfinfo", "\"" + pdf + "\"");
-            }
+            string pdf = PrintedPdf(started, "Row 119");
+            string text = Run("pdftotext", "-layout \"" + pdf + "\" -") + Run("pdfinfo", "\"" + pdf + "\"");
             Assert.Matches(@"Row 00 +000", text);
             Assert.Contains("Continued on next page...", text);
             Assert.Matches(@"Row 119 +119", text);
@@ -185,6 +179,50 @@ namespace BrireRen.Tests
                 .Select(m => double.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
             Assert.Equal(4, rightEdges.Length);
             Assert.InRange(rightEdges.Max() - rightEdges.Min(), 0, 1);
+        }
+
+        [Fact]
+        public void TableBlockPrintsEveryRowUnderItsIndentedHeading()
+        {
+            SolvePrintTableBlock table = new SolvePrintTableBlock();
+            table.Columns.Add(new SolvePrintColumn("Name"));
+            foreach (string name in new[] { "Alpha", "Bravo", "Charlie" })
+            {
+                SolvePrintRow row = new SolvePrintRow();
+                row.Values.Add(name);
+                table.Rows.Add(row);
+            }
+            // Indented this far down, no row ends above MaxY: each page still prints one.
+            table.Indent = new Point(50, 50);
+            table.MaxY = 150;
+            SolvePrintEngine engine = new SolvePrintEngine();
+            engine.Blocks.Add(table);
+            DateTime started = DateTime.Now.AddSeconds(-1);
+            engine.Print();
+
+            string pdf = PrintedPdf(started, "Charlie");
+            Match[] words = Regex.Matches(Run("pdftotext", "-bbox \"" + pdf + "\" -"), "xMin=\"([0-9.]+)\"[^>]*>(Name|Alpha|Bravo|Charlie)<").Cast<Match>().ToArray();
+            Assert.Equal(new[] { "Name", "Alpha", "Name", "Bravo", "Name", "Charlie" }, words.Select(m => m.Groups[2].Value));
+            // The rows start at the heading's left edge.
+            double[] leftEdges = words.Select(m => double.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
+            Assert.InRange(leftEdges.Max() - leftEdges.Min(), 0, 3);
+        }
+
+        /// <summary>
+        /// The newest PDF that the CUPS PDF printer wrote since started, once its text holds last;
+        /// CUPS writes it a little after the job is sent.
+        /// </summary>
+        private static string PrintedPdf(DateTime started, string last)
+        {
+            string folder = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
+            for (int i = 0; i < 60; i++)
+            {
+                Thread.Sleep(500);
+                string pdf = Directory.Exists(folder) ? Directory.GetFiles(folder, "*.pdf").OrderByDescending(File.GetLastWriteTime).FirstOrDefault(f => File.GetLastWriteTime(f) >= started) : null;
+                if (pdf != null && Run("pdftotext", "\"" + pdf + "\" -").Contains(last))
+                    return pdf;
+            }
+            return null;
         }
 
         private static string Run(string program, string arguments)

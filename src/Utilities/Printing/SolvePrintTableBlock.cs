@@ -53,6 +53,7 @@ namespace BrireRen.Utilities.Printing {
             float columnWidth = ((float)rectangle.Width - fixedColumnWidth) / (columns.Count - fixedColumnCount);
             if (complete) {
                 rect = new Rectangle((int)x, (int)y, 0, 0);
+                font.Dispose();
                 return true;
             }
             if (FlowAfter != null) {
@@ -69,15 +70,17 @@ namespace BrireRen.Utilities.Printing {
                 g.DrawString(column.Text, font, Brushes.Black, r, column.Format);
                 x1 += column.Width;
             }
+            font.Dispose();
             font = new Font(FontFamily.GenericSansSerif, 10, FontStyle.Regular);
             complete = true;
             for (int rowIndex = resumeIndex; rowIndex < rows.Count; rowIndex++) {
                 SolvePrintRow row = rows[rowIndex];
-                x1 = rectangle.Left;
+                x1 = x;
                 y1 += (float)font.Height;
-                if (y1 >= maxY) {
+                // The first row of a page is printed even past MaxY, so every page moves on.
+                if (y1 >= maxY && rowIndex > resumeIndex) {
                     g.DrawString("Continued on next page...", font, Brushes.Black, (float)rectangle.Left, y1 + 20);
-                    resumeIndex = (rowIndex > resumeIndex) ? rowIndex : rowIndex + 1;
+                    resumeIndex = rowIndex;
                     complete = false;
                     break;
                 }
@@ -90,6 +93,7 @@ namespace BrireRen.Utilities.Printing {
                 }
             }
             rect = new Rectangle((int)x, (int)y, rectangle.Width, (int)(y1 + 40 - y));
+            font.Dispose();
             return complete;
         }
     }
