@@ -76,6 +76,20 @@ namespace BrireRen.Tests
             Assert.Equal(new DateTime(2026, 4, 1), grid.Cells[0, "Date"].Value);
             Assert.False(picker.Visible);
 
+            // A date without a year is picked in this year and keeps having none; an empty date
+            // starts at today.
+            date = grid.Cells[1, "Date"].GetBounds(true);
+            UI.Click(grid, MouseButtons.Left, date.X + 5, date.Y + 5);
+            Assert.Equal(new DateTime(DateTime.Today.Year, 7, 9), picker.Value);
+            picker.Value = new DateTime(DateTime.Today.Year, 7, 10);
+            UI.Click(grid, MouseButtons.Left, name.X + 5, name.Y + 5);
+            Assert.Equal(new DateTime(1, 7, 10), grid.Cells[1, "Date"].Value);
+            grid.Cells[1, "Date"].ValueType = typeof(DateTime);
+            grid.Cells[1, "Date"].Value = null;
+            UI.Click(grid, MouseButtons.Left, date.X + 5, date.Y + 5);
+            Assert.Equal(DateTime.Today, picker.Value);
+            UI.Click(grid, MouseButtons.Left, name.X + 5, name.Y + 5);
+
             TextBox box = grid.Controls.OfType<TextBox>().Single();
             box.Text = "Anna";
             UI.Raise(box, "OnKeyUp", new KeyEventArgs(Keys.Down));

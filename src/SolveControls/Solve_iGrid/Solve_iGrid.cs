@@ -385,9 +385,11 @@ namespace BrireRen.SolveControls.Solve_iGrid
                 editCell = cell;
                 e.DoDefault = false;
                 dtpEdit.Bounds = cell.GetBounds(true);
-                // The direct cast throws if a DateTime-typed cell holds null or another value
-                // type.
-                dtpEdit.Value = (DateTime)cell.Value;
+                // An empty cell starts the picker at today. A date in DateTime.MinValue's year, shown
+                // without a year, is edited in this year, as the picker starts at 1753. The direct
+                // cast throws if a DateTime-typed cell holds another value type.
+                DateTime value = cell.Value == null ? DateTime.Today : (DateTime)cell.Value;
+                dtpEdit.Value = value.Year == DateTime.MinValue.Year ? value.AddYears(DateTime.Today.Year - value.Year) : value;
                 dtpEdit.Visible = true;
                 dtpEdit.Focus();
                 accept = true;
@@ -404,7 +406,7 @@ namespace BrireRen.SolveControls.Solve_iGrid
             {
                 if (accept)
                 {
-                    editCell.Value = dtpEdit.Value;
+                    editCell.Value = PickedDate(editCell);
                 }
                 dtpEdit.Visible = false;
             }
@@ -429,10 +431,23 @@ namespace BrireRen.SolveControls.Solve_iGrid
             {
                 // The commit handler also copies the picker value, so commit and Leave both end
                 // with the cell holding the picker's date.
-                cell.Value = dtpEdit.Value;
+                cell.Value = PickedDate(cell);
                 dtpEdit.Visible = false;
             }
             base.OnAfterCommitEdit(e);
+        }
+
+        /// <summary>
+        /// The picker's date, put back in DateTime.MinValue's year when the cell's date was in it.
+        /// </summary>
+        private DateTime PickedDate(iGCell cell)
+        {
+            DateTime picked = dtpEdit.Value;
+            if (cell.Value is DateTime && ((DateTime)cell.Value).Year == DateTime.MinValue.Year)
+            {
+                return picked.AddYears(DateTime.MinValue.Year - picked.Year);
+            }
+            return picked;
         }
 
         protected override void OnQuitCustomEdit(EventArgs e)
