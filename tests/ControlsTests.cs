@@ -153,6 +153,18 @@ namespace BrireRen.Tests
             Assert.Equal(new TimeSpan(19, 0, 0), book.Finish);
             book.StartHour = 25;
             Assert.Equal(7, book.StartHour);
+
+            // ScrollToHour puts the hour at the top of the view.
+            book.ScrollToHour(9);
+            UI.Raise(book, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 50, 23, 0));
+            Assert.Equal(DateTime.Today.AddHours(9), book.SelectedStart);
+
+            // Scrolled to its end, the horizontal bar shows the last column to its right edge.
+            for (int id = 3; id <= 6; id++) book.Columns.Add(new BookColumn("Room " + id, id));
+            book.Refresh();
+            HScrollBar bar = book.Controls.OfType<HScrollBar>().Single();
+            UI.Raise(bar, "OnKeyDown", new KeyEventArgs(Keys.End));
+            Assert.Equal(book.TotalColumnRectangleWidth - book.ViewableColumnRectangleWidth, bar.Value);
         }
 
         private class Tile : ISolveViewItem, ISolveListItem

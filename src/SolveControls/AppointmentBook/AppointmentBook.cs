@@ -349,7 +349,7 @@ namespace BrireRen.SolveControls.AppointmentBook
                 int barValuePerHour = 0;
 
                 if (HourBlockCount > 0)
-                    barValuePerHour = this.VerticalScrollBarAdjustedMaximumValue / this.HourBlockCount;
+                    barValuePerHour = this.BlockHeight;
 
                 return barValuePerHour;
             }
@@ -365,7 +365,9 @@ namespace BrireRen.SolveControls.AppointmentBook
             this.verticalScrollbar.LargeChange = scrollBarLargeChange;
 
             this.horizontalScrollbar.Minimum = 0;
-            this.horizontalScrollbar.Maximum = this.HorizontalScrollBarMaximumValue;
+            // As for the vertical bar, the thumb's LargeChange is added so the last column can be
+            // scrolled fully into view.
+            this.horizontalScrollbar.Maximum = this.HorizontalScrollBarMaximumValue + this.ScrollBarLargeChange - 1;
             this.horizontalScrollbar.SmallChange = this.ScrollBarSmallChange;
             this.horizontalScrollbar.LargeChange = scrollBarLargeChange;
         }
@@ -996,7 +998,7 @@ namespace BrireRen.SolveControls.AppointmentBook
             if (hour >= this.StartHour && hour < this.FinishHour)
             {
                 this.AdjustScrollbar();
-                verticalScrollbar.Value = this.VerticalScrollBarValuePerHour * (hour - this.StartHour);
+                verticalScrollbar.Value = Math.Min(this.VerticalScrollBarValuePerHour * (hour - this.StartHour), verticalScrollbar.Maximum);
                 if (verticalScrollbar.Value > this.VerticalScrollBarMaximumValue)
                     verticalScrollbar.Value = this.VerticalScrollBarMaximumValue;
             }
