@@ -401,6 +401,7 @@ namespace BrireRen.SolveControls.AppointmentBook
             e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
             Pen borderPen = new Pen(Color.Black, 2);
             e.Graphics.DrawRectangle(borderPen, rect);
+            borderPen.Dispose();
         }
 
         private void DrawColumns(PaintEventArgs e, Rectangle viewableColumnRectangle)
@@ -424,6 +425,8 @@ namespace BrireRen.SolveControls.AppointmentBook
                             format.LineAlignment = StringAlignment.Center;
 
                             e.Graphics.DrawString(a.Commments, font, Brushes.Gray, rect, format);
+                            font.Dispose();
+                            format.Dispose();
                         }
                     }
                     foreach (ScheduleBlock a in this.ScheduleBlocks)
@@ -441,6 +444,8 @@ namespace BrireRen.SolveControls.AppointmentBook
                             format.LineAlignment = StringAlignment.Center;
 
                             e.Graphics.DrawString(a.Commments, font, Brushes.LightGray, rect, format);
+                            font.Dispose();
+                            format.Dispose();
                         }
                     }
                 }
@@ -531,6 +536,9 @@ namespace BrireRen.SolveControls.AppointmentBook
                     e.Graphics.DrawRectangle(outLinePen, timeRectangle);
                     this.DrawAppText(e.Graphics, timeRectangle, block, appTextBrush);
                     e.Graphics.ResetClip();
+                    fillBrush.Dispose();
+                    outLinePen.Dispose();
+                    appTextBrush.Dispose();
                 }
             }
 
@@ -546,10 +554,13 @@ namespace BrireRen.SolveControls.AppointmentBook
                 Brush fillBrush = new SolidBrush(Color.FromArgb(128, SystemColors.HotTrack));
 
                 e.Graphics.FillRectangle(fillBrush, timeRectangle);
+                fillBrush.Dispose();
 
                 if (this.selecting)
                 {
-                    e.Graphics.DrawString(Formats.TimeRangeString(this.startTime, this.endTime), new Font(FontFamily.GenericSansSerif, 10), new SolidBrush(SystemColors.HighlightText), timeRectangle);
+                    using (Font font = new Font(FontFamily.GenericSansSerif, 10))
+                    using (Brush textBrush = new SolidBrush(SystemColors.HighlightText))
+                        e.Graphics.DrawString(Formats.TimeRangeString(this.startTime, this.endTime), font, textBrush, timeRectangle);
                 }
             }
             else
@@ -571,6 +582,9 @@ namespace BrireRen.SolveControls.AppointmentBook
                 e.Graphics.DrawRectangle(outLinePen, timeRectangle);
                 this.DrawAppText(e.Graphics, timeRectangle, selectedBlock, appTextBrush);
                 e.Graphics.ResetClip();
+                fillBrush.Dispose();
+                outLinePen.Dispose();
+                appTextBrush.Dispose();
             }
         }
 
@@ -582,11 +596,13 @@ namespace BrireRen.SolveControls.AppointmentBook
             SizeF nameSize = g.MeasureString(block.Name, font, rect.Width);
             rect.Offset(0, (int)nameSize.ToPointF().Y);
 
+            font.Dispose();
             font = new Font(FontFamily.GenericSansSerif, 10, FontStyle.Regular);
             g.DrawString(block.ToString(), font, textBrush, rect);
 
             SizeF appSize = g.MeasureString(block.ToString(), font, rect.Width);
-            
+            font.Dispose();
+
             return nameSize.Height + appSize.Height;
         }
 
@@ -607,6 +623,8 @@ namespace BrireRen.SolveControls.AppointmentBook
 
             Pen borderPen = new Pen(Color.Black, 1);
             e.Graphics.DrawLine(borderPen, 0, this.headerHeight, this.Size.Width, this.headerHeight);
+            backgroundBrush.Dispose();
+            borderPen.Dispose();
                                    
             Rectangle headerLabelRectangle = new Rectangle(headerRectangle.Left - this.horizontalScrollbar.Value, headerRectangle.Top, this.ColumnWidth - 1, headerRectangle.Height);
 
@@ -633,6 +651,7 @@ namespace BrireRen.SolveControls.AppointmentBook
                 g.DrawString(name, font, SystemBrushes.WindowText, rect, format);
 
             rect.Offset(-2, -1);
+            format.Dispose();
         }
 
         protected override void OnPaintBackground(PaintEventArgs pevent)
@@ -651,6 +670,7 @@ namespace BrireRen.SolveControls.AppointmentBook
             e.Graphics.SetClip(rect);
             Brush background = new LinearGradientBrush(rect, this.BackColor, Color.SteelBlue, 0f);
             e.Graphics.FillRectangle(background, rect);
+            background.Dispose();
 
             int totalHeight = this.FinishHour - this.StartHour;
             for (int i = 0; i < totalHeight; i++)
@@ -697,6 +717,8 @@ namespace BrireRen.SolveControls.AppointmentBook
                 rect.X += (int)(sizeH.Width) - 2;
                 g.DrawString(sPM, smallFont, brush, rect);
             }
+            bigFont.Dispose();
+            smallFont.Dispose();
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
@@ -790,11 +812,13 @@ namespace BrireRen.SolveControls.AppointmentBook
                 return selectedBlocks[0];
             else if (selectedBlocks.Count > 1)
             {
-                SelectForm selectForm = new SelectForm(selectedBlocks.ToArray(), "Select Block Of Time");
-                if (selectForm.ShowDialog(this) == DialogResult.OK)
-                    return (AppointmentBlock)selectForm.SelectedObject;
-                else
-                    return selectedBlocks[0];
+                using (SelectForm selectForm = new SelectForm(selectedBlocks.ToArray(), "Select Block Of Time"))
+                {
+                    if (selectForm.ShowDialog(this) == DialogResult.OK)
+                        return (AppointmentBlock)selectForm.SelectedObject;
+                    else
+                        return selectedBlocks[0];
+                }
             }
             return null;
         }
