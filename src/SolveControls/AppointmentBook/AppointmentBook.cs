@@ -773,7 +773,8 @@ namespace BrireRen.SolveControls.AppointmentBook
 
         private int GetColumnAt(int x)
         {
-            return ((x - this.hourLabelWidth + this.horizontalScrollbar.Value) / this.ColumnWidth);
+            // The pixels left over right of the last column belong to it.
+            return Math.Min((x - this.hourLabelWidth + this.horizontalScrollbar.Value) / this.ColumnWidth, this.columnList.Count - 1);
         }
 
         private AppointmentBlock GetAppointmentAt(int x, int y)
@@ -858,6 +859,7 @@ namespace BrireRen.SolveControls.AppointmentBook
                     if (hover != null && !this.ttHover.Active)
                     {
                         ttHover.Active = true;
+                        this.ttHover.SetToolTip(this, hover.ToString());
                         this.ttHover.Show(hover.ToString(), this, 10000);
                     }
                     else if ((hover == null && this.ttHover.Active) || hover != null && ttHover.GetToolTip(this) != hover.ToString())
