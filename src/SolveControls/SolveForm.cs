@@ -91,11 +91,14 @@ namespace BrireRen.SolveControls
             if (this.BackgroundImage != null)
             {
                 // Scales the image to the client area, then overlays BackColor at backgroundAlpha.
+                if (backgroundBuffer != null) { backgroundBuffer.Dispose(); }
                 backgroundBuffer = new Bitmap(this.BackgroundImage, this.ClientRectangle.Size);
                 Graphics g = Graphics.FromImage(backgroundBuffer);
                 g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
                 Brush transColour = new SolidBrush(Color.FromArgb(backgroundAlpha, this.BackColor));
                 g.FillRectangle(transColour, this.ClientRectangle);
+                transColour.Dispose();
+                g.Dispose();
 
                 this.Invalidate();
             }

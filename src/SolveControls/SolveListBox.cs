@@ -86,6 +86,9 @@ namespace BrireRen.SolveControls
                     e.Graphics.DrawString(item.Text, Font, foreBrush, (RectangleF)e.Bounds);
                     e.Graphics.DrawString(item.SubText, subFont, subForeBrush, subTextRectangle);
                     e.Graphics.Clip = clip;
+                    clip.Dispose();
+                    subFont.Dispose();
+                    subForeBrush.Dispose();
                 }
                 else
                 {
@@ -93,6 +96,7 @@ namespace BrireRen.SolveControls
                 }
                 // A one-pixel light grey line on the item's last row separates adjacent items.
                 e.Graphics.DrawLine(System.Drawing.Pens.LightGray, 0, e.Bounds.Bottom - 1, e.Bounds.Width, e.Bounds.Bottom - 1);
+                foreBrush.Dispose();
             }
             base.OnDrawItem(e);
         }
