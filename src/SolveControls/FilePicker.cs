@@ -62,6 +62,7 @@ namespace BrireRen.SolveControls
                 Value = dialog.FileName;
 
             }
+            dialog.Dispose();
         }
 
         private void txtPath_TextChanged(object sender, EventArgs e)

@@ -155,17 +155,24 @@ namespace BrireRen.SolveControls
 
         if (i == SelectedIndex)
         {
-          e.Graphics.FillRectangle(new SolidBrush(SystemColors.Highlight), indRect);
+          using (Brush highlightBrush = new SolidBrush(SystemColors.Highlight))
+            e.Graphics.FillRectangle(highlightBrush, indRect);
           e.Graphics.DrawRectangle(SystemPens.ActiveBorder, indRect);
+          myBrush.Dispose();
           myBrush = new SolidBrush(SystemColors.HighlightText);
         }
 
         e.Graphics.DrawString(Items[i].KeyString(), myFont, myBrush, indRect, format);
+        myBrush.Dispose();
 
         yPos += RowHeight;
       }
       e.Graphics.DrawLine(myPen, 0, yPos, Width, yPos);
       e.Graphics.DrawLine(myPen, Width / 2, 0, Width / 2, yPos);
+      backBrush.Dispose();
+      myPen.Dispose();
+      myFont.Dispose();
+      format.Dispose();
     }
 
     private void ctrl_GotFocus(object sender, EventArgs e)
@@ -321,7 +328,14 @@ namespace BrireRen.SolveControls
     public void ClearSettings()
     {
       Items.Clear();
+      Control[] removed = new Control[Controls.Count];
+      Controls.CopyTo(removed, 0);
       Controls.Clear();
+      foreach (Control ctrl in removed)
+      {
+        ctrl.Font.Dispose();
+        ctrl.Dispose();
+      }
       Invalidate();
     }
 

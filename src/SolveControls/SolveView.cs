@@ -164,6 +164,8 @@ namespace BrireRen.SolveControls
             }
             //Draw the rectangles as big as they need to be
             this.AutoScrollMinSize = new Size(width, height + size);
+            backgroundBrush.Dispose();
+            outlinePen.Dispose();
         }
 
         private void DrawItem(Rectangle rect, object item, PaintEventArgs e)
@@ -194,7 +196,8 @@ namespace BrireRen.SolveControls
 
             if (item == selectedItem)
             {
-                e.Graphics.FillRectangle(new SolidBrush(SystemColors.Highlight), rect);
+                using (Brush highlightBrush = new SolidBrush(SystemColors.Highlight))
+                    e.Graphics.FillRectangle(highlightBrush, rect);
                 e.Graphics.DrawRectangle(SystemPens.ActiveBorder, rect);
 
                 textBrush = new SolidBrush(SystemColors.HighlightText);
@@ -227,6 +230,10 @@ namespace BrireRen.SolveControls
             r.Inflate(-3, -3);
             e.Graphics.FillEllipse(brsh, r);
             e.Graphics.DrawString(item.ToString(), Font, textBrush, rect, drawFormat);
+            textBrush.Dispose();
+            drawFormat.Dispose();
+            p.Dispose();
+            brsh.Dispose();
 
 
         }
