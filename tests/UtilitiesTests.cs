@@ -68,8 +68,8 @@ namespace BrireRen.Tests
             Assert.Equal("\"say \"\"hi\"\" & <go>\",\"" + rows[1][1] + "\",\"3\",\"2.5\"", File.ReadAllLines(file + ".csv")[1]);
             Assert.Equal("\"\",\"" + rows[2][1] + "\",\"4\",\"x\"", File.ReadAllLines(file + ".csv")[2]);
 
-            // A decimal comma in the culture stays out of the numbers.
-            Culture.Run("de-DE", () => Assert.True(GenericExport.ExportToXML(file, rows)));
+            // The culture's decimal comma and time separator stay out of the cells.
+            Culture.Run("fi-FI", () => Assert.True(GenericExport.ExportToXML(file, rows)));
             string xml = File.ReadAllText(file + ".xls");
             Assert.Contains("<Data ss:Type=\"String\">say &quot;hi&quot; &amp; &lt;go&gt;</Data>", xml);
             Assert.Contains("<Cell ss:StyleID=\"DateTime\"><Data ss:Type=\"DateTime\">1900-05-06T07:08:00</Data>", xml);

@@ -100,10 +100,10 @@ namespace BrireRen.Utilities {
                                             outDate = outDate.AddYears(1900 - outDate.Year);
                                         }
                                         if (outDate.TimeOfDay == TimeSpan.Zero) {
-                                            outFile.WriteLine("<Cell ss:StyleID=\"Date\"><Data ss:Type=\"DateTime\">" + outDate.ToString("yyyy-MM-ddTHH:mm:ss") + "</Data></Cell>");
+                                            outFile.WriteLine("<Cell ss:StyleID=\"Date\"><Data ss:Type=\"DateTime\">" + outDate.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "</Data></Cell>");
                                         }
                                         else {
-                                            outFile.WriteLine("<Cell ss:StyleID=\"DateTime\"><Data ss:Type=\"DateTime\">" + outDate.ToString("yyyy-MM-ddTHH:mm:ss") + "</Data></Cell>");
+                                            outFile.WriteLine("<Cell ss:StyleID=\"DateTime\"><Data ss:Type=\"DateTime\">" + outDate.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "</Data></Cell>");
                                         }
                                     }
                                     else if (item is int || item is long) {
