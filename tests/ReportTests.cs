@@ -86,6 +86,14 @@ namespace BrireRen.Tests
             report.Fields.Add(new ReportField("FORMATTED_DATE", "Date"));
             Assert.Contains("extract(day from r.\"DATE\") as date) as \"FORMATTED_DATE\"", report.SQL);
             Assert.Equal("{0:yyyy}", report.Fields[2].Format);
+
+            // A number goes into the SQL with a decimal point in any culture.
+            ReportParam rate = new ReportParam("Rate", 2.5);
+            rate.Variable = "$rate";
+            rate.Type = typeof(double);
+            report.Params.Add(rate);
+            report.BaseSQL = "SELECT \"NAME\" FROM \"ENUM\" WHERE \"VALUE\" < $rate";
+            Culture.Run("fi-FI", () => Assert.EndsWith("< 2.5", report.SQL));
         }
 
         [Fact]

@@ -242,7 +242,7 @@ namespace BrireRen.Objects
             }
             else
             {
-              replaceValue = param.Value.ToString();
+              replaceValue = Convert.ToString(param.Value, System.Globalization.CultureInfo.InvariantCulture);
             }
           }
           sql = sql.Replace(param.Variable, replaceValue);
