@@ -180,7 +180,7 @@ namespace BrireRen.Database
             try
             {
                 Open();
-                FbCommand command = new FbCommand(sql.ToString(), connection);
+                FbCommand command = new FbCommand(sql, connection);
                 command.ExecuteScalar();
             }
             catch (Exception ex)
@@ -228,9 +228,9 @@ namespace BrireRen.Database
         /// scalar the statement returns. A null or zero id counts as failure and is thrown with the
         /// SQL text.
         /// </summary>
-        public int ExecuteSave(BrireRen.Database.SQL.SaveSQL sql)
+        public int ExecuteSave(SaveSQL sql)
         {
-            int? max = null;
+            int? id = null;
 
             try
             {
@@ -239,22 +239,21 @@ namespace BrireRen.Database
                 command.Parameters.AddRange(sql.Parameters);
                 if (sql.GetType() == typeof(UpdateSQL))
                 {
-                    UpdateSQL update = (UpdateSQL)sql;
-                    max = update.Id;
+                    id = ((UpdateSQL)sql).Id;
                     command.ExecuteScalar();
                 }
                 else
                 {
                     // The statement must return the new id as an int scalar, or the cast throws.
-                    max = (int)command.ExecuteScalar();
+                    id = (int)command.ExecuteScalar();
                 }
 
-                if (max == null || max == 0)
+                if (id == null || id == 0)
                 {
                     throw new Exception("Update or insert failed.\n" + sql.ToString());
                 }
 
-                return max ?? 0;
+                return id ?? 0;
             }
             catch (Exception ex)
             {
@@ -277,12 +276,11 @@ namespace BrireRen.Database
             {
                 Open();
                 FbCommand command = new FbCommand(sql, connection);
-                FbDataReader reader = command.ExecuteReader();
-                return reader;
+                return command.ExecuteReader();
             }
             catch (Exception ex)
             {
-                throw new Exception(sql.ToString() + "\n\n" + ex.ToString());
+                throw new Exception(sql + "\n\n" + ex.ToString());
             }
         }
 
@@ -374,9 +372,7 @@ namespace BrireRen.Database
         /// </summary>
         public DBTable GetTable(Type type)
         {
-            object[] attributes = type.GetCustomAttributes(typeof(DBTable), true);  
-            DBTable table = (DBTable)attributes[0];
-            return table;
+            return (DBTable)type.GetCustomAttributes(typeof(DBTable), true)[0];
         }
 
 
@@ -422,26 +418,19 @@ namespace BrireRen.Database
         private void ReadInto<T>(IDataReader reader, T row)
         {
             Type type;
-            FieldInfo fi;
-            PropertyInfo pi;
-            object table;
+            object child;
             foreach (MemberInfo mi in LoadFieldsAndProperties(row.GetType()))
             {
                 if (mi.MemberType == MemberTypes.Field)
                 {
-                    fi = (FieldInfo)mi;
-                    type = fi.FieldType;
+                    type = ((FieldInfo)mi).FieldType;
                 }
                 else
                 {
-                    pi = (PropertyInfo)mi;
-                    type = pi.PropertyType;
+                    type = ((PropertyInfo)mi).PropertyType;
                 }
-                foreach (object attr1 in mi.GetCustomAttributes(typeof(DBField), true))
+                foreach (DBField field in mi.GetCustomAttributes(typeof(DBField), true))
                 {
-                    DBField field = (DBField)attr1;
-
-
                     fieldKey = fieldList[fieldIndex];
 
                     // The child row is filled from its joined columns first. fieldKey is an
@@ -451,10 +440,10 @@ namespace BrireRen.Database
                     if (type.BaseType == typeof(DBRow))
                     {
 
-                        table = type.GetConstructor(Type.EmptyTypes).Invoke(null);                        
-                        SetMember(mi, row, table);
+                        child = type.GetConstructor(Type.EmptyTypes).Invoke(null);
+                        SetMember(mi, row, child);
 
-                        ReadInto(reader, table);
+                        ReadInto(reader, child);
 
                         if (reader[fieldKey].GetType() == typeof(DBNull))
                         {
@@ -487,9 +476,6 @@ namespace BrireRen.Database
                     fieldIndex++;
                 }
             }
-
-            return;
-
         }
 
         /// <summary>
@@ -534,25 +520,19 @@ namespace BrireRen.Database
 
             string tableKey = prefix + table.DefaultKey;
 
-            string key = "";
-
             Type fieldType;
-            FieldInfo fi;
-            PropertyInfo pi;
             foreach (MemberInfo mi in LoadFieldsAndProperties(type))
             {
                 if (mi.MemberType == MemberTypes.Field)
                 {
-                    fi = (FieldInfo)mi;
-                    fieldType = fi.FieldType;
+                    fieldType = ((FieldInfo)mi).FieldType;
                 }
                 else
                 {
-                    pi = (PropertyInfo)mi;
-                    fieldType = pi.PropertyType;
+                    fieldType = ((PropertyInfo)mi).PropertyType;
                 }
 
-                foreach (DBField attr1 in mi.GetCustomAttributes(typeof(DBField), true))
+                foreach (DBField field in mi.GetCustomAttributes(typeof(DBField), true))
                 {
                     // Joined child columns are added before the member's own column. ReadInto
                     // depends on this order.
@@ -561,12 +541,11 @@ namespace BrireRen.Database
                         DBTable tbl = GetTable(fieldType);
                         string keyFrom = tableKey + "_" + tbl.DefaultKey;
                         string keyTo = prefix + table.DefaultKey;
-                        sql.AddJoin(tbl, keyFrom, keyTo, attr1);
+                        sql.AddJoin(tbl, keyFrom, keyTo, field);
                         IncludeFields(sql, tbl, fieldType, tableKey);
                     }
 
-                    key = sql.AddField(tableKey, attr1);
-                    fieldList.Add(key);
+                    fieldList.Add(sql.AddField(tableKey, field));
 
                 }
             }

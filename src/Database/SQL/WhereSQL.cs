@@ -33,7 +33,7 @@ namespace BrireRen.Database.SQL
                 returnString += fieldString + " " 
                     + ConvertOperator(operatorList[i]) + " " 
                     + (operatorList[i] == OperatorSQL.IsNull ? "" : ConvertValue(valueList[i])) + " ";
-                if (i != (fieldList.Count) - 1)
+                if (i != fieldList.Count - 1)
                 {
                     returnString += "AND ";
                 }
