@@ -101,26 +101,26 @@ namespace BrireRen.Objects
           returnValue.Add(labelList);
           while (reader.Read())
           {
-            List<object> oRole = new List<object>();
+            List<object> row = new List<object>();
             foreach (ReportField fd in Fields)
             {
               // Check for special value database column.
               if (fd.Key == "GROUP_DATE")
               {
                 // The Last Day of the Month/Year is displayed.
-                ReportParam gd = null;
+                ReportParam groupDateParam = null;
                 foreach (ReportParam param in Params)
                 {
                   if (param.Variable == "@group_date")
                   {
-                    gd = param;
+                    groupDateParam = param;
                     break;
                   }
                 }
-                if (gd != null)
+                if (groupDateParam != null)
                 {
                   DateTime value = (DateTime)reader[fd.Key];
-                  switch ((GroupDate)(gd.Value ?? GroupDate.Day))
+                  switch ((GroupDate)(groupDateParam.Value ?? GroupDate.Day))
                   {
                     case GroupDate.Day:
                       break;
@@ -131,19 +131,19 @@ namespace BrireRen.Objects
                       value = Utilities.Utilities.GetLastDayOfYear(value);
                       break;
                   }
-                  oRole.Add(value);
+                  row.Add(value);
                 }
                 else
                 {
-                  oRole.Add(reader[fd.Key]);
+                  row.Add(reader[fd.Key]);
                 }
               }
               else
               {
-                oRole.Add(reader[fd.Key]);
+                row.Add(reader[fd.Key]);
               }
             }
-            returnValue.Add(oRole);
+            returnValue.Add(row);
           }
         }
 

@@ -1,6 +1,5 @@
 using System; 
 using System.Xml.Serialization;
-using DateGroupType = BrireRen.Objects.GroupDate;
 
 namespace BrireRen.Objects.Date
 {
@@ -8,7 +7,7 @@ namespace BrireRen.Objects.Date
     {
         #region Variable
 
-        DateGroupType type;
+        GroupDate type;
         string fieldName;
 
         #endregion Variable
@@ -17,10 +16,10 @@ namespace BrireRen.Objects.Date
 
         public DateGroup()
         {
-            this.type = DateGroupType.Month; 
+            this.type = GroupDate.Month; 
         }
 
-        public DateGroup(DateGroupType type, string fieldName)
+        public DateGroup(GroupDate type, string fieldName)
         {
             this.type = type;
             this.fieldName = fieldName;
@@ -30,7 +29,7 @@ namespace BrireRen.Objects.Date
 
         #region Properties
 
-        public DateGroupType Type
+        public GroupDate Type
         {
             get { return this.type; }
             set { this.type = value; }
@@ -44,13 +43,13 @@ namespace BrireRen.Objects.Date
         {
             string returnString = "";
 
-            if (this.Type == DateGroupType.Day)
+            if (this.Type == GroupDate.Day)
             {
                 returnString += "EXTRACT(DAY FROM " + this.fieldName + ")";
                 returnString += "||'-'||";
             }
 
-            if (this.Type != DateGroupType.Year)
+            if (this.Type != GroupDate.Year)
             {
                 returnString += "(CASE "; 
                 returnString += "WHEN EXTRACT(MONTH FROM " + this.fieldName + ") = 1 THEN 'JAN' ";
@@ -76,13 +75,13 @@ namespace BrireRen.Objects.Date
         public string GroupString()
         {
             string returnString = ""; 
-            if (this.Type == DateGroupType.Day)
+            if (this.Type == GroupDate.Day)
             {
                 returnString = "EXTRACT(DAY FROM " + this.fieldName + ")" + returnString;
                 returnString = ", " + returnString;
             }
 
-            if (this.Type != DateGroupType.Year)
+            if (this.Type != GroupDate.Year)
             {
                 returnString = "EXTRACT(MONTH FROM " + this.fieldName + ")" + returnString;
                 returnString = ", " + returnString;

@@ -7,7 +7,7 @@ namespace BrireRen.Objects.Settings
   {
     #region Local Variables
     private string key;
-    private object value, initializeValue;
+    private object value, initialValue;
     private SettingType valueType;
     #endregion
 
@@ -43,7 +43,7 @@ namespace BrireRen.Objects.Settings
         }
         if (this.value == null)
         {
-          initializeValue = value;
+          initialValue = value;
         }
         this.value = value;
       }
@@ -55,7 +55,7 @@ namespace BrireRen.Objects.Settings
     {
       get
       {
-        return initializeValue;
+        return initialValue;
       }
     }
     public SettingType ValueType
@@ -127,7 +127,7 @@ namespace BrireRen.Objects.Settings
         switch (valueType)
         {
           case SettingType.Boolean:
-            value = (Boolean)false;
+            value = false;
             break;
           case SettingType.List:
             value = new SettingList();
