@@ -75,7 +75,7 @@ namespace BrireRen.Tests
             ScheduleBlock schedule = new ScheduleBlock(DateTime.Today.AddHours(8), DateTime.Today.AddHours(12));
             schedule.Id = 1;
             schedule.Available = true;
-            schedule.Commments = "Morning";
+            schedule.Comments = "Morning";
             book.ScheduleBlocks.Add(schedule);
             return book;
         }

@@ -424,7 +424,7 @@ namespace BrireRen.SolveControls.AppointmentBook
                             format.Alignment = StringAlignment.Center;
                             format.LineAlignment = StringAlignment.Center;
 
-                            e.Graphics.DrawString(a.Commments, font, Brushes.Gray, rect, format);
+                            e.Graphics.DrawString(a.Comments, font, Brushes.Gray, rect, format);
                             font.Dispose();
                             format.Dispose();
                         }
@@ -443,7 +443,7 @@ namespace BrireRen.SolveControls.AppointmentBook
                             format.Alignment = StringAlignment.Center;
                             format.LineAlignment = StringAlignment.Center;
 
-                            e.Graphics.DrawString(a.Commments, font, Brushes.LightGray, rect, format);
+                            e.Graphics.DrawString(a.Comments, font, Brushes.LightGray, rect, format);
                             font.Dispose();
                             format.Dispose();
                         }
@@ -472,11 +472,9 @@ namespace BrireRen.SolveControls.AppointmentBook
             int totalHeight = this.FinishHour - this.StartHour;
             for (int i = 0; i < totalHeight * sectionsPerHour; i++)
             {
-                int x, y;
-                x = columnRectangle.Top + ((i * BlockHeight) / sectionsPerHour) - this.verticalScrollbar.Value;
-                y = x;
-                e.Graphics.DrawLine(Pens.DarkGray, columnRectangle.Left, x, columnRectangle.Right, y);
-                if (x > columnRectangle.Bottom)
+                int y = columnRectangle.Top + ((i * BlockHeight) / sectionsPerHour) - this.verticalScrollbar.Value;
+                e.Graphics.DrawLine(Pens.DarkGray, columnRectangle.Left, y, columnRectangle.Right, y);
+                if (y > columnRectangle.Bottom)
                     break;
             }
 
@@ -521,7 +519,6 @@ namespace BrireRen.SolveControls.AppointmentBook
                 {
                     DateTime start = block.Start.AddHours(-this.StartHour);
                     DateTime finish = block.Finish.AddHours(-this.StartHour);
-                    TimeSpan blockTime = finish - start;
                     int columnIndex = this.GetColumnIndex(block.ColumnId);
 
                     Rectangle timeRectangle = GetTimeRectangle(start, finish, columnIndex, columnWidth);
@@ -546,7 +543,6 @@ namespace BrireRen.SolveControls.AppointmentBook
             {
                 DateTime start = this.startTime.AddHours(-this.StartHour);
                 DateTime finish = start.AddMinutes(this.selectedMins);
-                TimeSpan blockTime = finish - start;
                 int columnIndex = this.selectedColumn;
 
                 Rectangle timeRectangle = GetTimeRectangle(start, finish, columnIndex, columnWidth);
@@ -567,7 +563,6 @@ namespace BrireRen.SolveControls.AppointmentBook
             {
                 DateTime start = selectedBlock.Start.AddHours(-this.StartHour);
                 DateTime finish = selectedBlock.Finish.AddHours(-this.StartHour);
-                TimeSpan blockTime = finish - start;
                 int columnIndex = this.GetColumnIndex(selectedBlock.ColumnId);
 
                 Rectangle timeRectangle = GetTimeRectangle(start, finish, columnIndex, columnWidth);
@@ -698,7 +693,6 @@ namespace BrireRen.SolveControls.AppointmentBook
             }
             using (SolidBrush brush = new SolidBrush(textColor))
             {
-                string sH = null;
                 string sPM = "am";
                 if (hour >= 12)
                 {
@@ -707,7 +701,7 @@ namespace BrireRen.SolveControls.AppointmentBook
                     sPM = "pm";
                 }
 
-                sH = hour.ToString();
+                string sH = hour.ToString();
 
                 SizeF sizeH = g.MeasureString(sH, bigFont);
                 SizeF sizePM = g.MeasureString(sPM, smallFont);
@@ -734,7 +728,6 @@ namespace BrireRen.SolveControls.AppointmentBook
                 );
 
             Rectangle mouseArea = borderRectangle;
-            int columns = this.columnList.Count;
             mouseArea.X += this.hourLabelWidth;
             mouseArea.Y += this.headerHeight;
             mouseArea.Width -= this.hourLabelWidth;
@@ -743,10 +736,6 @@ namespace BrireRen.SolveControls.AppointmentBook
             {
                 this.selectedColumn = this.GetColumnAt(e.X);
                 this.selectedTime = this.GetTimeAt(e.Y);
-                this.selectedTime = DateTime.Today;
-                this.selectedTime = this.selectedTime.AddHours(this.StartHour);
-                this.selectedTime = this.selectedTime.AddHours((double)(e.Y + this.verticalScrollbar.Value - this.headerHeight) / (double)this.BlockHeight);
-                this.selectedTime = this.RoundTime(this.selectedTime, 5);
                 this.selectedBlock = this.GetSelectedAppointment();
             }
 
@@ -848,11 +837,9 @@ namespace BrireRen.SolveControls.AppointmentBook
                 );
 
                 Rectangle mouseArea = borderRectangle;
-                int columns = this.columnList.Count;
                 mouseArea.X += this.hourLabelWidth;
                 mouseArea.Y += this.headerHeight;
                 mouseArea.Width -= this.hourLabelWidth;
-                int columnWidth = ColumnWidth;
                 if (mouseArea.Contains(e.X, e.Y))
                 {
                     AppointmentBlock hover = this.GetAppointmentAt(e.X, e.Y);
