@@ -180,7 +180,7 @@ namespace BrireRen.SolveControls
       int counter = 0;
       foreach (Control ctrl in Controls)
       {
-        if (ctrl == (Control)sender)
+        if (ctrl == sender)
         {
           SelectedIndex = counter;
           break;
@@ -271,7 +271,7 @@ namespace BrireRen.SolveControls
       int index = 0;
       foreach (Control ctrl in Controls)
       {
-        if (ctrl == (Control)sender)
+        if (ctrl == sender)
         {
           SelectedIndex = index;
           break;
@@ -341,11 +341,11 @@ namespace BrireRen.SolveControls
 
     private void SettingsControl_SizeChanged(object sender, EventArgs e)
     {
-      int rowCount = 0;
+      int yPos = 0;
 
       for (int i = 0; i < Items.Count; i++)
       {
-        Point firstPoint = new Point(Width / 2 + WidthPadding, rowCount);
+        Point firstPoint = new Point(Width / 2 + WidthPadding, yPos);
         Size halfSize = new Size(Width / 2 - WidthPadding * 2, RowHeight);
 
         Controls[i].SuspendLayout();
@@ -353,7 +353,7 @@ namespace BrireRen.SolveControls
         Controls[i].Size = halfSize;
         Controls[i].ResumeLayout();
 
-        rowCount += RowHeight;
+        yPos += RowHeight;
       }
       Invalidate();
     }

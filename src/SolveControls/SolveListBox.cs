@@ -49,20 +49,20 @@ namespace BrireRen.SolveControls
 
                 //Get the System.Type of all the interfaces implemented by the objects contained in Items. If 
                 //the interface "ISolveListItem" is found, then draw appropriately
-                bool lookFor = false;
+                bool isListItem = false;
                 // The match is by interface name only, so any interface called ISolveListItem in
                 // another namespace also passes and the cast below could then fail.
                 foreach (Type interfaceType in Items[e.Index].GetType().GetInterfaces())
                 {
                     if (interfaceType.Name == "ISolveListItem")
                     {
-                        lookFor = true;
+                        isListItem = true;
                     }
                 }
 
 
 
-                if (lookFor == true)
+                if (isListItem)
                 {
                     // Clipping to the item bounds keeps the subtitle from spilling into the next
                     // item when the text is taller than the fixed row height. The clip is put back
@@ -78,12 +78,12 @@ namespace BrireRen.SolveControls
 
                     // The subtitle starts right under the title, measured in the current Font, so
                     // a larger Font pushes the subtitle down and leaves it less room.
-                    SizeF sizef = e.Graphics.MeasureString(item.Text, Font);
+                    SizeF titleSize = e.Graphics.MeasureString(item.Text, Font);
                     // The left edge is a fixed 10 pixels from the control's left, not from
                     // e.Bounds.Left.
-                    RectangleF subTextRectangle = new RectangleF(10, e.Bounds.Top + sizef.Height, e.Bounds.Width - 10, e.Bounds.Height - sizef.Height);
+                    RectangleF subTextRectangle = new RectangleF(10, e.Bounds.Top + titleSize.Height, e.Bounds.Width - 10, e.Bounds.Height - titleSize.Height);
 
-                    e.Graphics.DrawString(item.Text, Font, foreBrush, (RectangleF)e.Bounds);
+                    e.Graphics.DrawString(item.Text, Font, foreBrush, e.Bounds);
                     e.Graphics.DrawString(item.SubText, subFont, subForeBrush, subTextRectangle);
                     e.Graphics.Clip = clip;
                     clip.Dispose();
@@ -92,7 +92,7 @@ namespace BrireRen.SolveControls
                 }
                 else
                 {
-                    e.Graphics.DrawString(Items[e.Index].ToString(), Font, foreBrush, (RectangleF)e.Bounds);
+                    e.Graphics.DrawString(Items[e.Index].ToString(), Font, foreBrush, e.Bounds);
                 }
                 // A one-pixel light grey line on the item's last row separates adjacent items.
                 e.Graphics.DrawLine(System.Drawing.Pens.LightGray, 0, e.Bounds.Bottom - 1, e.Bounds.Width, e.Bounds.Bottom - 1);

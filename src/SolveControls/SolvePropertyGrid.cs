@@ -45,14 +45,14 @@ namespace BrireRen.SolveControls {
                 cell.ImageAlign = iGContentAlignment.MiddleCenter;
             }
             else if (type.IsEnum) {
-                iGDropDownList DDL = new iGDropDownList();
+                iGDropDownList dropDownList = new iGDropDownList();
                 Array choices = Enum.GetValues(type);
 
                 foreach (object choice in choices)
-                    DDL.Items.Add(choice);
+                    dropDownList.Items.Add(choice);
 
                 cell.Style = new iGCellStyle();
-                cell.Style.DropDownControl = DDL;
+                cell.Style.DropDownControl = dropDownList;
                 cell.Style.TypeFlags = iGCellTypeFlags.NoTextEdit;
 
                 if (value == null)

@@ -97,11 +97,10 @@ namespace BrireRen.SolveControls
         protected override void OnPaint(PaintEventArgs e)
         {
             Brush backgroundBrush = new SolidBrush(SystemColors.Window);
-            Pen outlinePen = new Pen(SystemColors.Control);
 
             int rectindex = 0;
-            int width = 0;
-            int height = 0;
+            int x = 0;
+            int y = 0;
 
 
 
@@ -121,16 +120,12 @@ namespace BrireRen.SolveControls
             foreach (object item in items)
             {
 
-                int w = size;
-                Rectangle rect = new Rectangle(width, height, w, size);
+                Rectangle rect = new Rectangle(x, y, size, size);
 
 
                 // AutoScrollPosition is negative, so negating it gives the visible area in content
                 // coordinates, used to skip drawing offscreen tiles.
-                Point pos = this.AutoScrollPosition;
-                Point pos2 = new Point(-pos.X, -this.AutoScrollPosition.Y);
-
-                Rectangle visibleRect = new Rectangle(pos2, this.ClientRectangle.Size);
+                Rectangle visibleRect = new Rectangle(new Point(-this.AutoScrollPosition.X, -this.AutoScrollPosition.Y), this.ClientRectangle.Size);
 
                 if (rect.IntersectsWith(visibleRect))
                 {
@@ -138,11 +133,11 @@ namespace BrireRen.SolveControls
                 }
 
 
-                width += w;
+                x += size;
                 rowCount++;
                 // Wraps when one more tile would not fit; with a 154 wide control and 64 pixel
                 // tiles, two fit per row.
-                if (width + w > this.Width)
+                if (x + size > this.Width)
                 {
                     // columnCount keeps the widest row seen, and it is only set when a wrap
                     // happens, so a single partial row leaves it at 0.
@@ -151,8 +146,8 @@ namespace BrireRen.SolveControls
                         columnCount = rowCount;
                     }
                     rowCount = 0;
-                    width = 0;
-                    height += size;
+                    x = 0;
+                    y += size;
 
 
                 }
@@ -163,9 +158,8 @@ namespace BrireRen.SolveControls
                 rectindex++;
             }
             //Draw the rectangles as big as they need to be
-            this.AutoScrollMinSize = new Size(width, height + size);
+            this.AutoScrollMinSize = new Size(x, y + size);
             backgroundBrush.Dispose();
-            outlinePen.Dispose();
         }
 
         private void DrawItem(Rectangle rect, object item, PaintEventArgs e)
@@ -173,19 +167,18 @@ namespace BrireRen.SolveControls
             Color fillColour;
             Brush textBrush;
 
-            bool lookFor = false;
+            bool isViewItem = false;
             foreach (Type interfaceType in item.GetType().GetInterfaces())
             {
                 if (interfaceType.Name == "ISolveViewItem")
                 {
-                    lookFor = true;
+                    isViewItem = true;
                 }
             }
 
-            if (lookFor == true)
+            if (isViewItem)
             {
-                ISolveViewItem sItem = (ISolveViewItem)item;
-                fillColour = sItem.Colour;
+                fillColour = ((ISolveViewItem)item).Colour;
             }
             else
             {
@@ -219,7 +212,7 @@ namespace BrireRen.SolveControls
             Color transColour = Color.FromArgb(0, SystemColors.Window);
             // The gradient runs from fully transparent at the top left to the item colour at the
             // bottom right.
-            LinearGradientBrush brsh = new LinearGradientBrush(rect, transColour, fillColour, LinearGradientMode.ForwardDiagonal);
+            LinearGradientBrush gradientBrush = new LinearGradientBrush(rect, transColour, fillColour, LinearGradientMode.ForwardDiagonal);
 
             // The outline sits 3 pixels inside the tile and the gradient fill 3 pixels further in,
             // leaving a gap between ring and fill.
@@ -228,12 +221,12 @@ namespace BrireRen.SolveControls
             e.Graphics.DrawEllipse(p, r);
 
             r.Inflate(-3, -3);
-            e.Graphics.FillEllipse(brsh, r);
+            e.Graphics.FillEllipse(gradientBrush, r);
             e.Graphics.DrawString(item.ToString(), Font, textBrush, rect, drawFormat);
             textBrush.Dispose();
             drawFormat.Dispose();
             p.Dispose();
-            brsh.Dispose();
+            gradientBrush.Dispose();
 
 
         }
@@ -251,10 +244,9 @@ namespace BrireRen.SolveControls
             int index = 0;
             foreach (Rectangle rect in itemRectangle)
             {
-                Point pt = new Point(e.Location.X, e.Location.Y);
                 // The click point is shifted into content coordinates to match the stored
                 // unscrolled rectangles; a click on empty space keeps the previous selection.
-                if (rect.Contains(pt.X - this.AutoScrollPosition.X, e.Location.Y - this.AutoScrollPosition.Y))
+                if (rect.Contains(e.Location.X - this.AutoScrollPosition.X, e.Location.Y - this.AutoScrollPosition.Y))
                 {
                     selectedItem = items[index];
                 }
