@@ -140,8 +140,7 @@ namespace BrireRen.Utilities {
         }
         public static bool ExportToXLS(string filename, List<List<object>> rows) {
 
-            bool success = ExportToXML(filename, rows);
-            return success;
+            return ExportToXML(filename, rows);
         }
     }
 }

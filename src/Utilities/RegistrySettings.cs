@@ -1,6 +1,7 @@
 using Microsoft.Win32;
 using System.Windows.Forms;
 using System.IO;
+using BrireRen.Database;
 
 namespace BrireRen.Utilities
 {
@@ -65,7 +66,7 @@ namespace BrireRen.Utilities
     #region Database Settings
 
     // Used when the database isn't set
-    public const int DefaultPort = 3050;
+    public const int DefaultPort = FbDatabase.DefaultPort;
 
     public static string DatabasePath
     {
@@ -84,7 +85,7 @@ namespace BrireRen.Utilities
     {
       get
       {
-        return (GetSetting("Server", "localhost"));
+        return (GetSetting("Server", FbDatabase.DefaultHost));
       }
       set
       {
@@ -98,7 +99,7 @@ namespace BrireRen.Utilities
       {
         try
         {
-          return (int.Parse(GetSetting("Port", DefaultPort).ToString()));
+          return (int.Parse(GetSetting("Port", DefaultPort)));
         }
         catch
         {
@@ -115,7 +116,7 @@ namespace BrireRen.Utilities
     {
       get
       {
-        return (GetSetting("DatabaseUsername", "SYSDBA"));
+        return (GetSetting("DatabaseUsername", FbDatabase.DefaultUsername));
       }
       set
       {
@@ -127,7 +128,7 @@ namespace BrireRen.Utilities
     {
       get
       {
-        return (GetSetting("DatabasePassword", "masterkey"));
+        return (GetSetting("DatabasePassword", FbDatabase.DefaultPassword));
       }
       set
       {

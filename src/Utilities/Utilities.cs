@@ -22,8 +22,7 @@ namespace BrireRen.Utilities
                 }
                 tmp += letter;
             }
-            tmp = tmp.Trim();
-            return tmp;
+            return tmp.Trim();
 
         }
 
@@ -95,8 +94,8 @@ namespace BrireRen.Utilities
 
         public static DateTime GetLastDayOfYear(DateTime dt)
         {
-            DateTime firstDayOfTheyear = dt.AddDays(-(dt.DayOfYear - 1));
-            DateTime lastDayOfTheYear = firstDayOfTheyear.AddYears(1).AddDays(-1);
+            DateTime firstDayOfTheYear = dt.AddDays(-(dt.DayOfYear - 1));
+            DateTime lastDayOfTheYear = firstDayOfTheYear.AddYears(1).AddDays(-1);
             return lastDayOfTheYear;
         }
 

@@ -50,7 +50,7 @@ namespace BrireRen.Utilities.Printing {
             Font font = new Font(FontFamily.GenericSansSerif, 10, FontStyle.Bold);
             float x = rectangle.Left + Indent.X;
             float y = rectangle.Top + Indent.Y;
-            float columnWidth = ((float)rectangle.Width - fixedColumnWidth) / (columns.Count - fixedColumnCount);
+            float columnWidth = (rectangle.Width - fixedColumnWidth) / (columns.Count - fixedColumnCount);
             if (complete) {
                 rect = new Rectangle((int)x, (int)y, 0, 0);
                 font.Dispose();
@@ -62,11 +62,11 @@ namespace BrireRen.Utilities.Printing {
             // Draw Header
             float x1 = x;
             float y1 = y;
-            g.FillRectangle(Brushes.LightGray, x1, y1, (float)rectangle.Width, (float)font.Height);
+            g.FillRectangle(Brushes.LightGray, x1, y1, rectangle.Width, font.Height);
             RectangleF r;
             foreach (SolvePrintColumn column in columns) {
                 if (column.Width == 0) column.Width = columnWidth;
-                r = new RectangleF(x1, y1, (float)column.Width, (float)font.Height);
+                r = new RectangleF(x1, y1, column.Width, font.Height);
                 g.DrawString(column.Text, font, Brushes.Black, r, column.Format);
                 x1 += column.Width;
             }
@@ -76,17 +76,17 @@ namespace BrireRen.Utilities.Printing {
             for (int rowIndex = resumeIndex; rowIndex < rows.Count; rowIndex++) {
                 SolvePrintRow row = rows[rowIndex];
                 x1 = x;
-                y1 += (float)font.Height;
+                y1 += font.Height;
                 // The first row of a page is printed even past MaxY, so every page moves on.
                 if (y1 >= maxY && rowIndex > resumeIndex) {
-                    g.DrawString("Continued on next page...", font, Brushes.Black, (float)rectangle.Left, y1 + 20);
+                    g.DrawString("Continued on next page...", font, Brushes.Black, rectangle.Left, y1 + 20);
                     resumeIndex = rowIndex;
                     complete = false;
                     break;
                 }
                 int cellIndex = 0;
                 foreach (string cell in row.Values) {
-                    r = new RectangleF(x1, y1, (float)columns[cellIndex].Width, (float)font.Height);
+                    r = new RectangleF(x1, y1, columns[cellIndex].Width, font.Height);
                     g.DrawString(cell, font, Brushes.Black, r, columns[cellIndex].Format);
                     x1 += columns[cellIndex].Width;
                     cellIndex++;
