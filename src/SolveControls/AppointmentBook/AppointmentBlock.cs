@@ -115,8 +115,6 @@ namespace BrireRen.SolveControls.AppointmentBook {
         }
 
         public bool Exists() {
-            DateTime s = start;
-            DateTime f = finish;
             return true;
         }
 
