@@ -1,4 +1,3 @@
-using System;
 using BrireRen.Utilities;
 
 namespace BrireRen.Objects.Settings
